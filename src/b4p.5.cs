@@ -378,6 +378,7 @@ namespace Dbasic
 						this.__main_cbop1.SelectedIndex = 40;
 					}
 
+					this.__main_changetovga();
 					this.__main_frmmain.show();
 
 					this.__main_txtlog.Text = ((new DateTime((long)System.DateTime.Now.Ticks).ToString(this.timeFormat, cul) + " ") + ("CruiseController v." + this.var__main_client_version_id));
@@ -474,19 +475,19 @@ namespace Dbasic
 				}
 				this.__reminder_o.Value = this.__reminder_eventmousedown.Data;
 				// Slots 4 and 5 hold the press coordinates as text for the HitTest call.
-				this.var__reminder_edittable[4] = this.Other.GetStringFromObject(this.__reminder_o.GetProperty("X"));
-				this.var__reminder_edittable[5] = this.Other.GetStringFromObject(this.__reminder_o.GetProperty("Y"));
+				((string[])this.var__reminder_edittable)[4] = this.Other.GetStringFromObject(this.__reminder_o.GetProperty("X"));
+				((string[])this.var__reminder_edittable)[5] = this.Other.GetStringFromObject(this.__reminder_o.GetProperty("Y"));
 				this.__reminder_obj.FromControl(CEnhancedObject.GetControlStringOrRef("reminder", this.var__reminder_tablename));
-				this.__reminder_o.Value = this.__reminder_obj.RunMethod("HitTest", (((cellX = this.var__reminder_edittable[4]) == null) ? string.Empty : cellX), "System.Int32", (((cellY = this.var__reminder_edittable[5]) == null) ? string.Empty : cellY), "System.Int32");
+				this.__reminder_o.Value = this.__reminder_obj.RunMethod("HitTest", (((cellX = ((string[])this.var__reminder_edittable)[4]) == null) ? string.Empty : cellX), "System.Int32", (((cellY = ((string[])this.var__reminder_edittable)[5]) == null) ? string.Empty : cellY), "System.Int32");
 				if (this.Other.GetStringFromObject(this.__reminder_o.GetProperty("Type")) != "Cell")
 				{
 					return "";
 				}
 				// Slot 0 receives the column's MappingName, and slot 1 receives the row.
-				this.var__reminder_edittable[0] = ((CEnhancedTable)this.htControls["_" + Dbasic.Other.FixRuntimeControlName(this.var__reminder_tablename, "reminder").ToLower(this.cul)]).TableStyles[0].GridColumnStyles[(int)this.Other.GetDoubleFromObject(this.__reminder_o.GetProperty("Column"))].MappingName;
-				this.var__reminder_edittable[1] = this.Other.GetStringFromObject(this.__reminder_o.GetProperty("Row"));
-				this.var__reminder_tabcol = (((column = this.var__reminder_edittable[0]) == null) ? string.Empty : column);
-				this.var__reminder_tabrow = (((row = this.var__reminder_edittable[1]) == null) ? string.Empty : row);
+				((string[])this.var__reminder_edittable)[0] = ((CEnhancedTable)this.htControls["_" + Dbasic.Other.FixRuntimeControlName(this.var__reminder_tablename, "reminder").ToLower(this.cul)]).TableStyles[0].GridColumnStyles[(int)this.Other.GetDoubleFromObject(this.__reminder_o.GetProperty("Column"))].MappingName;
+				((string[])this.var__reminder_edittable)[1] = this.Other.GetStringFromObject(this.__reminder_o.GetProperty("Row"));
+				this.var__reminder_tabcol = (((column = ((string[])this.var__reminder_edittable)[0]) == null) ? string.Empty : column);
+				this.var__reminder_tabrow = (((row = ((string[])this.var__reminder_edittable)[1]) == null) ? string.Empty : row);
 				this.__reminder_timer1.Enabled = System.Convert.ToBoolean("true".ToLower(cul));
 				return "";
 			}

@@ -29,6 +29,7 @@ namespace Dbasic {
         public string dateFormat;
         public string timeFormat;
         public string b4pdir;
+        public System.Globalization.CultureInfo cul = System.Globalization.CultureInfo.InvariantCulture;
         string cPPC;
         public System.Threading.Thread tdRunning;
         public System.Exception lastError;
@@ -337,6 +338,7 @@ namespace Dbasic {
                 b4pdir = b4pdir.Remove(0, 6);
                 if (System.Environment.OSVersion.Platform != System.PlatformID.WinCE) cPPC = "false";
             }
+            else if (b4pdir.StartsWith("file:")) { b4pdir = b4pdir.Remove(0, 5); cPPC = "false"; }
         
                 this.var__main_args = args;
 

@@ -6,6 +6,25 @@ using Dbasic.EnhancedControls;
 
 namespace Dbasic
 {
+	public interface IStream
+	{
+		void Close();
+	}
+
+	public class CStreamWriter : StreamWriter, IStream
+	{
+		public CStreamWriter(string path, bool append, Encoding encoding) : base(path, append, encoding)
+		{
+		}
+	}
+
+	public class CStreamReader : StreamReader, IStream
+	{
+		public CStreamReader(string path, Encoding encoding) : base(path, encoding)
+		{
+		}
+	}
+
 	public partial class b4p
 	{
 		private string __main_frmmain_close() 
