@@ -279,6 +279,7 @@ namespace Dbasic.EnhancedControls
     {
         public DataTable dataTable = new DataTable("table");
         private b4p b4p;
+        private DataGridCell hiddenCell;
 
         public CEnhancedTable(b4p b4p)
         {
@@ -290,9 +291,22 @@ namespace Dbasic.EnhancedControls
             TableStyles.Add(style);
             DataSource = dataTable;
             ReadOnly = true;
-            // Mono sets CurrentCell only on a grid whose handle is created.
-            CreateHandle();
+            CaptionVisible = false;
             KeepScrollBars();
+        }
+
+        /// <summary>
+        /// Mono sets CurrentCell only on a grid whose handle is created: until the grid is shown
+        /// the cell is only kept.
+        /// </summary>
+        public new DataGridCell CurrentCell
+        {
+            get { return IsHandleCreated ? base.CurrentCell : hiddenCell; }
+            set
+            {
+                if (IsHandleCreated) base.CurrentCell = value;
+                else hiddenCell = value;
+            }
         }
 
         protected override void OnControlAdded(ControlEventArgs e)
@@ -339,7 +353,11 @@ namespace Dbasic.EnhancedControls
         {
             DataRow row = dataTable.NewRow();
             for (int i = 0; i < values.Length; i++) row[i] = ToColumn(dataTable.Columns[i], values[i]);
+            // Mono's grid breaks when a shown empty table gets its first row, so it is bound anew.
+            bool first = IsHandleCreated && dataTable.Rows.Count == 0;
+            if (first) DataSource = null;
             dataTable.Rows.Add(row);
+            if (first) DataSource = dataTable;
         }
 
         public object GetCell(string column, int row, bool asString)

@@ -26,12 +26,15 @@ namespace Dbasic
         }
 
         /// <summary>
-        /// Opens a file, an address or a mailto: draft through the system shell.
+        /// Opens a file, an address or a mailto: draft through the system shell. Mono's shell
+        /// execute finds no opener for an address, so on Unix the desktop's opener is run as it
+        /// would run it.
         /// </summary>
         public void Shell(string file, string arguments)
         {
             ProcessStartInfo info = new ProcessStartInfo(file, arguments);
-            info.UseShellExecute = true;
+            if (Environment.OSVersion.Platform == PlatformID.Unix) info = new ProcessStartInfo("xdg-open", "\"" + file + "\" " + arguments);
+            else info.UseShellExecute = true;
             Process.Start(info);
         }
 

@@ -209,9 +209,9 @@ namespace Dbasic
           // the update through ShowError.
           if ((var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) >= double.Parse(((object)__main_cbop4.Items[(int)__main_cbop4.SelectedIndex]).ToString(), cul))
           {
-            // The no-overtaking button is clicked only while its caption differs from
-            // "Обгон\r\nразрешен".
-            if (__main_mnudontovertake.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true" && __main_btnnoovertaking.Text != "Обгон\r\nразрешен")
+            // The no-overtaking button is clicked only while its caption is "Обгон\r\nразрешен",
+            // so the panel switches to forbidden.
+            if (__main_mnudontovertake.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true" && __main_btnnoovertaking.Text == "Обгон\r\nразрешен")
             {
               __main_btnnoovertaking_click();
             }
@@ -263,7 +263,7 @@ namespace Dbasic
           {
             if ((var__main_s1 == "" ? 0 : double.Parse(var__main_s1, cul)) <= double.Parse(((object)__main_cbop2.Items[(int)__main_cbop2.SelectedIndex]).ToString(), cul))
             {
-              if (__main_mnudontovertake.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true" && __main_btnnoovertaking.Text != "Обгон\r\nразрешен")
+              if (__main_mnudontovertake.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true" && __main_btnnoovertaking.Text == "Обгон\r\nразрешен")
               {
                 __main_btnnoovertaking_click();
               }

@@ -169,6 +169,7 @@ namespace Dbasic
             __reminder_label3 = (CEnhancedLabel)Place("__reminder_label3", new CEnhancedLabel(), __reminder_frmreminder, "Напоминание:", 2, 68, 80, 18);
             __reminder_txtremindtext = (CEnhancedTextBox)Place("__reminder_txtremindtext", new CEnhancedTextBox(this), __reminder_frmreminder, "", 84, 66, 154, 22);
             __reminder_btnadd = (CEnhancedButton)Place("__reminder_btnadd", new CEnhancedButton(this), __reminder_frmreminder, "Добавить", 2, 92, 76, 24);
+            __reminder_btnadd.Enabled = false;
             __reminder_btndel = (CEnhancedButton)Place("__reminder_btndel", new CEnhancedButton(this), __reminder_frmreminder, "Удалить", 80, 92, 70, 24);
             __reminder_cboshowpoi = (CEnhancedCombo)Place("__reminder_cboshowpoi", new CEnhancedCombo(this), __reminder_frmreminder, "", 152, 92, 86, 22);
             __reminder_cboshowpoi.Items.AddRange(new object[] { "Карта...", "Точка на карте", "Я на карте" });
