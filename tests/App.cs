@@ -24,7 +24,7 @@ namespace Dbasic.Tests
         public static readonly string Dir = Path.GetDirectoryName(new Uri(typeof(b4p).Assembly.CodeBase).LocalPath);
         public static readonly string Opened = Path.Combine(Dir, "opened.txt");
         public readonly b4p Program = (b4p)FormatterServices.GetUninitializedObject(typeof(b4p));
-        public readonly List<string> Boxes = new List<string>();
+        private readonly List<string> boxes = new List<string>();
         public readonly Queue<string> Answers = new Queue<string>();
         public Action<Form> Dialog;
         private readonly List<string> sounds = new List<string>();
@@ -88,12 +88,18 @@ namespace Dbasic.Tests
             {
                 if (form.GetType().Name == "MessageBoxForm")
                 {
-                    lock (Boxes) Boxes.Add(form.Text + " " + Get<string>(form, "msgbox_text"));
+                    lock (boxes) boxes.Add(form.Text + " " + Get<string>(form, "msgbox_text"));
                     string answer = Answers.Count > 0 ? Answers.Dequeue() : null;
                     Get<Button[]>(form, "buttons").First(b => b != null && (answer == null || b.Text == answer)).PerformClick();
                 }
                 else if (form.GetType().Name == "DialogForm" && Dialog != null) Dialog(form);
             }
+        }
+
+        /// <summary>The message boxes answered so far, as "caption text".</summary>
+        public string[] Boxes
+        {
+            get { lock (boxes) return boxes.ToArray(); }
         }
 
         public static T Get<T>(object obj, string field)
@@ -192,15 +198,11 @@ namespace Dbasic.Tests
             });
         }
 
-        public bool Ended
+        /// <summary>Ends the program by its Exit menu, or by what the test does.</summary>
+        public void Exit(Action how = null)
         {
-            get { return !thread.IsAlive; }
-        }
-
-        public void Exit()
-        {
-            Click("__main_mnuexit");
-            Assert.True(thread.Join(15000), "the program did not end; later: " + thread.Join(60000));
+            Do(how ?? (() => C<MenuItem>("__main_mnuexit").PerformClick()));
+            Assert.True(thread.Join(15000), "the program did not end");
         }
 
         public void Dispose()
