@@ -333,7 +333,8 @@ namespace Dbasic {
             b4pdir = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
             cPPC = "true";
             // A CodeBase of the form "file:\…" has its 6-character prefix removed to leave a plain
-            // path. Only in this branch can cPPC become "false", when the platform is not WinCE.
+            // path; cPPC becomes "false" when the platform is not WinCE. Mono gives "file:/…" and
+            // runs on no handheld.
             if (b4pdir.StartsWith("file:\\")) {
                 b4pdir = b4pdir.Remove(0, 6);
                 if (System.Environment.OSVersion.Platform != System.PlatformID.WinCE) cPPC = "false";

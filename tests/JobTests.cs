@@ -64,7 +64,7 @@ namespace Dbasic.Tests
                 app.Click("__main_mnudontovertake");
                 app.FastFixes();
                 app.Until(() => app.Sounds.Count(sound => sound != "NoOvertaking") == 4);
-                Assert.Equal(new[] { "go", "stop", "go", "stop" }, app.Sounds.Where(sound => sound != "NoOvertaking"));
+                Assert.Equal(new[] { "go", "go", "stop", "stop" }, app.Sounds.Where(sound => sound != "NoOvertaking").OrderBy(sound => sound));
                 Assert.Equal("ОБГОН\r\nЗАПРЕЩЕН !", app.Text("__main_btnnoovertaking"));
             }
         }

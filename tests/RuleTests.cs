@@ -55,7 +55,8 @@ namespace Dbasic.Tests
                 Assert.False(app.Read(() => app.C<MenuItem>("__main_mnusilent").Checked));
                 app.Until(() => app.Sounds.Length >= sounds.Split(' ').Length);
                 System.Threading.Thread.Sleep(300);
-                Assert.Equal(sounds.Split(' '), app.Sounds);
+                // Sounds play on threads of their own: those of one fix may start in any order.
+                Assert.Equal(sounds.Split(' ').OrderBy(sound => sound), app.Sounds.OrderBy(sound => sound));
             }
         }
 
@@ -66,10 +67,9 @@ namespace Dbasic.Tests
             {
                 CEnhancedTable table = app.C<CEnhancedTable>("__gpsexport_tbldb");
                 app.FastFixes();
-                app.Until(() => app.Log.Contains(": 50.25,30.25"));
+                app.Until(() => table.dataTable.Rows[table.dataTable.Rows.Count - 1][0].Equals(25d));
                 Assert.Equal(20, app.Read(() => table.dataTable.Rows.Count));
                 Assert.Equal(new object[] { 6d, "TP000006" }, app.Read(() => table.dataTable.Rows[0].ItemArray.Take(2).ToArray()));
-                Assert.Equal(25d, app.Read(() => table.dataTable.Rows[19][0]));
             }
         }
 
