@@ -67,8 +67,7 @@ namespace Dbasic.Tests
             {
                 CEnhancedTable table = app.C<CEnhancedTable>("__gpsexport_tbldb");
                 app.FastFixes();
-                app.Until(() => table.dataTable.Rows[table.dataTable.Rows.Count - 1][0].Equals(25d));
-                Assert.Equal(20, app.Read(() => table.dataTable.Rows.Count));
+                app.Until(() => table.dataTable.Rows.Count == 20 && table.dataTable.Rows[19][0].Equals(25d));
                 Assert.Equal(new object[] { 6d, "TP000006" }, app.Read(() => table.dataTable.Rows[0].ItemArray.Take(2).ToArray()));
             }
         }
@@ -76,13 +75,14 @@ namespace Dbasic.Tests
         [Fact]
         public void Reminder_distance_is_the_great_circle_one()
         {
-            // One arc minute along the equator is 1852 m.
-            using (App app = new App(Fix(0, 1 / 60.0, 0), null, "Ноль;;1000;1;0;0\n"))
+            // One arc minute along the equator is 1852 m. Unregistered, only the first point is checked.
+            using (App app = new App(Fix(0, 1 / 60.0, 0), null, "Ноль;;1000;1;0;0\nРядом;;1000;1;0;0.0166\n"))
             {
                 app.Do(() => app.C<Timer>("__reminder_timgps").Interval = 200);
                 CEnhancedTable table = app.C<CEnhancedTable>("__reminder_tblreminder");
                 app.Until(() => (double)table.dataTable.Rows[0][3] != 1);
                 Assert.Equal(1852, app.Read(() => (double)table.dataTable.Rows[0][3]), 2);
+                Assert.Equal(1d, app.Read(() => table.dataTable.Rows[1][3]));
                 Assert.False(app.Read(() => app.C<Form>("__reminder_frmreminder").Visible));
             }
         }
