@@ -15,9 +15,10 @@ namespace Dbasic.Tests
 {
     /// <summary>
     /// Starts the real program as Main does (the b4p constructor) on a UI thread of its own, in
-    /// the program folder (the tests' output folder, where b4p.exe lies). It answers the message
-    /// boxes as a user would, records the sounds the program opens and the addresses it hands to
-    /// the desktop's opener (a stand-in put first on PATH), and fails on any error box.
+    /// the program folder (the tests' output folder, where b4p.exe lies). It answers each message
+    /// box with its first button (OK, Yes) as a user would, records the sounds the program opens
+    /// and the addresses it hands to the desktop's opener (a stand-in put first on PATH), and
+    /// fails on any error box.
     /// </summary>
     public sealed class App : IDisposable
     {
@@ -25,7 +26,6 @@ namespace Dbasic.Tests
         public static readonly string Opened = Path.Combine(Dir, "opened.txt");
         public readonly b4p Program = (b4p)FormatterServices.GetUninitializedObject(typeof(b4p));
         private readonly List<string> boxes = new List<string>();
-        public readonly Queue<string> Answers = new Queue<string>();
         public Action<Form> Dialog;
         private readonly List<string> sounds = new List<string>();
         private readonly Process watch;
@@ -89,8 +89,7 @@ namespace Dbasic.Tests
                 if (form.GetType().Name == "MessageBoxForm")
                 {
                     lock (boxes) boxes.Add(form.Text + " " + Get<string>(form, "msgbox_text"));
-                    string answer = Answers.Count > 0 ? Answers.Dequeue() : null;
-                    Get<Button[]>(form, "buttons").First(b => b != null && (answer == null || b.Text == answer)).PerformClick();
+                    Get<Button[]>(form, "buttons").First(b => b != null).PerformClick();
                 }
                 else if (form.GetType().Name == "DialogForm" && Dialog != null) Dialog(form);
             }
@@ -175,11 +174,6 @@ namespace Dbasic.Tests
         public string[] Sounds
         {
             get { lock (sounds) return sounds.ToArray(); }
-        }
-
-        public void ClearSounds()
-        {
-            lock (sounds) sounds.Clear();
         }
 
         public string[] OpenedAddresses()

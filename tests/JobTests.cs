@@ -19,9 +19,9 @@ namespace Dbasic.Tests
         }
 
         /// <summary>A settings file as the program writes it (21 lines), unregistered.</summary>
-        public static string Settings(int cbop4 = 86, int cbop1 = 40, string onlyMax = "false", string silent = "false", string longAlarm = "false", string speedometer = "false", string regName = "Иван", string city = "true", string highway = "true")
+        public static string Settings(int cbop4 = 86, int cbop1 = 40, string onlyMax = "false", string silent = "false", string longAlarm = "false", string regName = "Иван", string city = "true", string highway = "true")
         {
-            return string.Join("\n", new[] { cbop4.ToString(), "70", "56", cbop1.ToString(), onlyMax, "false", "false", "0", silent, "", longAlarm, "-1", "false", "5000", "0", speedometer, "false", "false", regName, city, highway }) + "\n";
+            return string.Join("\n", new[] { cbop4.ToString(), "70", "56", cbop1.ToString(), onlyMax, "false", "false", "0", silent, "", longAlarm, "-1", "false", "5000", "0", "false", "false", "false", regName, city, highway }) + "\n";
         }
 
         public static string[] SettingsFile()
