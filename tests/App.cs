@@ -16,7 +16,7 @@ namespace Dbasic.Tests
     /// <summary>
     /// Starts the real program as Main does (the b4p constructor) on a UI thread of its own, in
     /// the program folder (the tests' output folder, where b4p.exe lies). It answers each message
-    /// box with its first button (OK, Yes) as a user would, records the sounds the program opens
+    /// box with its first button (OK, Yes) as a user would, records the sounds the program plays
     /// and the addresses it hands to the desktop's opener (a stand-in put first on PATH), and
     /// fails on any error box.
     /// </summary>
@@ -24,11 +24,12 @@ namespace Dbasic.Tests
     {
         public static readonly string Dir = Path.GetDirectoryName(new Uri(typeof(b4p).Assembly.CodeBase).LocalPath);
         public static readonly string Opened = Path.Combine(Dir, "opened.txt");
+        public static readonly string Played = Path.Combine(Dir, "played.txt");
+        /// <summary>The sounds, each a blank wav at a rate of its own that tells it apart when played.</summary>
+        private static readonly string[] wavs = { "ding", "stop", "go", "NoOvertaking" };
         public readonly b4p Program = (b4p)FormatterServices.GetUninitializedObject(typeof(b4p));
         private readonly List<string> boxes = new List<string>();
         public Action<Form> Dialog;
-        private readonly List<string> sounds = new List<string>();
-        private readonly Process watch;
         private readonly Thread thread;
         private Control invoker;
         private readonly ManualResetEvent ready = new ManualResetEvent(false);
@@ -40,8 +41,17 @@ namespace Dbasic.Tests
             File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\nprintf '%s\\n' \"$*\" >> '" + Opened + "'\n");
             Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
             Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
-            // Without a sound card each sound would hang a thread; ALSA's null device plays them.
-            File.WriteAllText(Path.Combine(bin, "alsa.conf"), "pcm.!default { type null }\n");
+            // ALSA's null device plays the sounds (without a sound card each would hang a thread);
+            // on the way each play writes its rate into played.txt.
+            File.WriteAllText(Path.Combine(bin, "alsa.conf"), "pcm.!default { type file; slave.pcm { type null }; format raw; file \"|echo %r >> '" + Played + "'; cat > /dev/null\" }\n");
+            for (int i = 0; i < wavs.Length; i++)
+            {
+                int rate = 8001 + i;
+                byte[] header = new byte[44];
+                int[] fields = { 0x46464952, 36 + 800, 0x45564157, 0x20746d66, 16, 1 | 1 << 16, rate, rate, 1 | 8 << 16, 0x61746164, 800 };
+                Buffer.BlockCopy(fields, 0, header, 0, 44);
+                File.WriteAllBytes(Path.Combine(Dir, wavs[i] + ".wav"), header.Concat(Enumerable.Repeat((byte)0x80, 800)).ToArray());
+            }
             Environment.SetEnvironmentVariable("ALSA_CONFIG_PATH", Path.Combine(bin, "alsa.conf"));
         }
 
@@ -51,16 +61,12 @@ namespace Dbasic.Tests
         /// </summary>
         public App(string fixes = "", string settings = null, string reminders = null)
         {
-            foreach (string file in new[] { "CruiseController.settings", "GPS-reminder.dat", "CruiseController.log", Opened, "fixes.txt" }) File.Delete(Path.Combine(Dir, file));
+            foreach (string file in new[] { "CruiseController.settings", "GPS-reminder.dat", "CruiseController.log", Opened, Played, "fixes.txt" }) File.Delete(Path.Combine(Dir, file));
             if (Directory.Exists(Path.Combine(Dir, "Tracks"))) Directory.Delete(Path.Combine(Dir, "Tracks"), true);
             if (settings != null) File.WriteAllText(Path.Combine(Dir, "CruiseController.settings"), settings);
             if (reminders != null) File.WriteAllText(Path.Combine(Dir, "GPS-reminder.dat"), reminders);
             if (fixes != null) File.WriteAllText(Path.Combine(Dir, "fixes.txt"), fixes);
             Environment.SetEnvironmentVariable("GPS_FIXES", Path.Combine(Dir, "fixes.txt"));
-            watch = Process.Start(new ProcessStartInfo("inotifywait", "-m -e open --format %f '" + Dir + "'") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
-            watch.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.EndsWith(".wav")) lock (sounds) sounds.Add(e.Data.Replace(".wav", "")); };
-            watch.BeginOutputReadLine();
-            while (!watch.StandardError.ReadLine().StartsWith("Watches established")) { }
             thread = new Thread(Run);
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
@@ -159,6 +165,20 @@ namespace Dbasic.Tests
             });
         }
 
+        /// <summary>
+        /// Clicks a menu between two runs of a timer's sub: a click handled inside the sub's
+        /// DoEvents would be undone when the sub switches its timer back on.
+        /// </summary>
+        public void ClickBetween(string tick, string menu)
+        {
+            Until(() =>
+            {
+                if (new StackTrace().GetFrames().Any(frame => frame.GetMethod().Name == tick)) return false;
+                C<MenuItem>(menu).PerformClick();
+                return true;
+            });
+        }
+
         public void Select(string combo, int index)
         {
             Do(() => C<ComboBox>(combo).SelectedIndex = index);
@@ -170,10 +190,10 @@ namespace Dbasic.Tests
             Do(() => typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(C<Control>(textBox), new object[] { new KeyPressEventArgs(key) }));
         }
 
-        /// <summary>The wav files the program opened so far, as "ding", "stop", ...</summary>
+        /// <summary>The sounds the program played so far, as "ding", "stop", ...</summary>
         public string[] Sounds
         {
-            get { lock (sounds) return sounds.ToArray(); }
+            get { return File.Exists(Played) ? File.ReadAllLines(Played).Select(rate => wavs[int.Parse(rate) - 8001]).ToArray() : new string[0]; }
         }
 
         public string[] OpenedAddresses()
@@ -205,7 +225,6 @@ namespace Dbasic.Tests
             {
                 Do(() => Program.mainForm.Close());
             }
-            watch.Kill();
             Assert.True(thread.Join(15000), "the program did not end");
             Assert.DoesNotContain(Boxes, box => box.StartsWith("Basic4ppc"));
         }

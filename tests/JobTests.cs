@@ -111,14 +111,13 @@ namespace Dbasic.Tests
         {
             using (App app = new App(string.Concat(Enumerable.Range(1, 60).Select(i => Fix(55 + i / 100.0, 37, i)))))
             {
-                // Not during a reading, which would switch its timer back on when it ends.
-                app.Until(() => app.Log.Contains(": 55.01,37") && app.C<Timer>("__main_timergetgps").Enabled);
-                app.Click("__main_mnugps2");
+                app.Until(() => app.Log.Contains(": 55.01,37"));
+                app.ClickBetween("__main_timergetgps_tick", "__main_mnugps2");
                 Assert.False(app.Read(() => app.C<GPS.GPSDriver>("__main_gps").Opened));
                 string speed = app.Text("__main_lblspeed");
                 app.Do(() => app.C<Timer>("__main_timeconom").Interval = 300);
                 app.Until(() => app.C<GPS.GPSDriver>("__main_gps").Opened && app.Text("__main_lblspeed") != speed);
-                app.Click("__main_mnugps1");
+                app.ClickBetween("__main_timeconom_tick", "__main_mnugps1");
                 Assert.False(app.Read(() => app.C<Timer>("__main_timeconom").Enabled));
             }
         }
@@ -231,7 +230,7 @@ namespace Dbasic.Tests
                 app.Key("__reminder_txtedit", '\r');
                 Assert.Equal(500d, app.Read(() => table.dataTable.Rows[0][2]));
 
-                app.Click("__reminder_mnuinterval0");
+                app.ClickBetween("__reminder_timgps_tick", "__reminder_mnuinterval0");
                 Assert.False(app.Read(() => app.C<Timer>("__reminder_timgps").Enabled));
                 app.Click("__reminder_mnuinterval1");
                 Assert.True(app.Read(() => app.C<Timer>("__reminder_timgps").Enabled && app.C<Timer>("__reminder_timgps").Interval == 5000));
@@ -255,6 +254,7 @@ namespace Dbasic.Tests
                 Assert.Equal("Позвонить", app.Text("__reminder_txtremindtext"));
                 Assert.StartsWith("ВНИМАНИЕ!", app.Text("__reminder_label1"));
                 app.Select("__reminder_cboshowpoi", 1);
+                app.Until(() => app.OpenedAddresses().Length == 1);
                 app.Select("__reminder_cboshowpoi", 2);
                 app.Until(() => app.OpenedAddresses().Length == 2);
                 Assert.Equal(new[] { "http://maps.yandex.ru/?ll=37,55.001", "http://maps.google.com/?om=1&ie=UTF8&ll=55,37&z=18" }, app.OpenedAddresses());
