@@ -32,10 +32,9 @@ namespace Dbasic
         /// </summary>
         public void Shell(string file, string arguments)
         {
-            ProcessStartInfo info = new ProcessStartInfo(file, arguments);
-            if (Environment.OSVersion.Platform == PlatformID.Unix) info = new ProcessStartInfo("xdg-open", "\"" + file + "\" " + arguments);
-            else info.UseShellExecute = true;
-            Process.Start(info);
+            Process.Start(Environment.OSVersion.Platform == PlatformID.Unix
+                ? new ProcessStartInfo("xdg-open", "\"" + file + "\" " + arguments)
+                : new ProcessStartInfo(file, arguments) { UseShellExecute = true });
         }
 
         /// <summary>
