@@ -342,11 +342,23 @@ namespace Dbasic.EnhancedControls
         public void AddCol(Type type, string name, int width, bool sortable)
         {
             dataTable.Columns.Add(name, type);
-            DataGridTextBoxColumn column = new DataGridTextBoxColumn();
+            DataGridTextBoxColumn column = new CellColumn();
             column.MappingName = name;
             column.HeaderText = name;
             column.Width = width;
             TableStyles[0].GridColumnStyles.Add(column);
+        }
+
+        /// <summary>
+        /// The handheld's grid has no cell editor of its own: the program brings its own edit box.
+        /// Mono's column would cover the current cell with a text box, taking the presses that
+        /// the table's MouseDown must get.
+        /// </summary>
+        private class CellColumn : DataGridTextBoxColumn
+        {
+            protected override void Edit(CurrencyManager source, int rowNum, Rectangle bounds, bool readOnly, string displayText, bool cellIsVisible)
+            {
+            }
         }
 
         public void AddRow(params object[] values)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -182,6 +183,29 @@ namespace Dbasic.Tests
         public void Select(string combo, int index)
         {
             Do(() => C<ComboBox>(combo).SelectedIndex = index);
+        }
+
+        /// <summary>
+        /// The topmost visible control at a point of a control (in its client coordinates): the
+        /// one that a user's press there lands on.
+        /// </summary>
+        public Control At(Control control, Point point)
+        {
+            return Read(() =>
+            {
+                Point screen = control.PointToScreen(point);
+                Control at = control.FindForm();
+                for (Control child = at; child != null; child = at.GetChildAtPoint(at.PointToClient(screen), GetChildAtPointSkip.Invisible)) at = child;
+                return at;
+            });
+        }
+
+        /// <summary>A press of the left button at a point of a control, sent where a user's press lands.</summary>
+        public void Press(Control control, Point point)
+        {
+            Control at = At(control, point);
+            Point local = Read(() => at.PointToClient(control.PointToScreen(point)));
+            Do(() => typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(at, new object[] { new MouseEventArgs(MouseButtons.Left, 1, local.X, local.Y, 0) }));
         }
 
         /// <summary>A key typed into a text box: KeyPress as Windows Forms raises it.</summary>

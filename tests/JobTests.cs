@@ -220,7 +220,7 @@ namespace Dbasic.Tests
 
                 // A tap on the radius cell opens the edit box over it.
                 Point tap = app.Read(() => Enumerable.Range(0, 60).Select(y => new Point(210, y)).First(p => table.HitTest(p.X, p.Y).Type == DataGrid.HitTestType.Cell));
-                app.Do(() => typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(table, new object[] { new MouseEventArgs(MouseButtons.Left, 1, tap.X, tap.Y, 0) }));
+                app.Press(table, tap);
                 app.Until(() => app.C<Panel>("__reminder_pnledit").Visible);
                 Assert.Equal("1000", app.Text("__reminder_txtedit"));
                 app.Do(() => app.C<TextBox>("__reminder_txtedit").Text = "abc");
@@ -253,11 +253,28 @@ namespace Dbasic.Tests
                 Assert.Equal(new DataGridCell(0, 3), app.Read(() => table.CurrentCell));
                 Assert.Equal("Позвонить", app.Text("__reminder_txtremindtext"));
                 Assert.StartsWith("ВНИМАНИЕ!", app.Text("__reminder_label1"));
+                // A tap on the selected distance cell opens the edit box over it; 0 stops the alarm.
+                Point tap = app.Read(() => table.GetCellBounds(0, 3).Location + new Size(8, 6));
+                app.Press(table, tap);
+                app.Until(() => app.C<Panel>("__reminder_pnledit").Visible);
+                Assert.Same(app.C<Control>("__reminder_txtedit"), app.At(table, tap));
+                Assert.Equal("111.12", app.Text("__reminder_txtedit"));
+                app.Do(() => app.C<TextBox>("__reminder_txtedit").Text = "0");
+                app.Key("__reminder_txtedit", '\r');
+                Assert.Equal(0d, app.Read(() => table.dataTable.Rows[0][3]));
+                int ticks = 0;
+                app.Do(() => { app.C<Timer>("__reminder_timgps").Tick += delegate { ticks++; }; app.C<Timer>("__reminder_timgps").Interval = 100; });
+                app.Until(() => ticks >= 2);
+                int dings = app.Sounds.Count(sound => sound == "ding");
+                app.Until(() => ticks >= 7);
+                Assert.Equal(dings, app.Sounds.Count(sound => sound == "ding"));
                 app.Select("__reminder_cboshowpoi", 1);
                 app.Until(() => app.OpenedAddresses().Length == 1);
                 app.Select("__reminder_cboshowpoi", 2);
                 app.Until(() => app.OpenedAddresses().Length == 2);
                 Assert.Equal(new[] { "http://maps.yandex.ru/?ll=37,55.001", "http://maps.google.com/?om=1&ie=UTF8&ll=55,37&z=18" }, app.OpenedAddresses());
+                app.Exit();
+                Assert.Equal("Работа;Позвонить;1000;0;55.001;37", File.ReadAllText(Path.Combine(App.Dir, "GPS-reminder.dat")).Trim());
             }
         }
 
