@@ -160,8 +160,23 @@ namespace Dbasic.EnhancedControls
         }
     }
 
+    /// <summary>
+    /// A label that draws its text as Windows does, clipped to the label. Mono's Label lays out
+    /// whole lines only, so a line taller than the label (the speedometer's one digit) drew nothing.
+    /// </summary>
     public class CEnhancedLabel : Label
     {
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            int align = (int)TextAlign;
+            using (StringFormat format = new StringFormat())
+            using (SolidBrush brush = new SolidBrush(ForeColor))
+            {
+                format.Alignment = (align & 0x444) != 0 ? StringAlignment.Far : (align & 0x222) != 0 ? StringAlignment.Center : StringAlignment.Near;
+                format.LineAlignment = align >= 0x100 ? StringAlignment.Far : align >= 0x10 ? StringAlignment.Center : StringAlignment.Near;
+                e.Graphics.DrawString(Text, Font, brush, ClientRectangle, format);
+            }
+        }
     }
 
     public class CEnhancedPanel : Panel

@@ -145,18 +145,28 @@ namespace Dbasic.Tests
         [Fact]
         public void Speedometer_screen_shows_the_speed_and_its_menu_works()
         {
-            using (App app = new App(Fix(55, 37, 19)))
+            using (App app = new App(Fix(55, 37, 3 * 1.852)))
             {
                 app.Click("__main_mnuspeed");
                 Form mirror = app.C<Form>("__main_frmmirror");
                 Assert.True(app.Read(() => mirror.Visible && mirror.FormBorderStyle == FormBorderStyle.None && mirror.Bounds == Screen.PrimaryScreen.Bounds));
                 Assert.Contains("ТОЛЬКО ЗЕРКАЛЬНАЯ", app.Text("__main_lblwarn"));
-                app.Until(() => app.Text("__main_lblmirror") == "19");
+                app.Until(() => app.Text("__main_lblmirror") == "6");
                 Assert.Equal("ГОРОД\r\nТРАССА", app.Text("__main_ibmode"));
                 app.Click("__main_ibmode");
                 Assert.Equal("ГОРОД", app.Text("__main_ibmode"));
                 Assert.False(app.Read(() => app.C<MenuItem>("__main_mnuhighway").Checked));
                 app.Until(() => !app.C<Label>("__main_lblwarn").Visible, 8000);
+                // One digit, in a font taller than the label, is drawn clipped as on Windows.
+                Label speed = app.C<Label>("__main_lblmirror");
+                Assert.True(app.Read(() =>
+                {
+                    using (Bitmap bitmap = new Bitmap(speed.Width, speed.Height))
+                    {
+                        speed.DrawToBitmap(bitmap, new Rectangle(Point.Empty, speed.Size));
+                        return Enumerable.Range(0, bitmap.Width * bitmap.Height).Any(i => bitmap.GetPixel(i % bitmap.Width, i / bitmap.Width).ToArgb() == speed.ForeColor.ToArgb());
+                    }
+                }));
 
                 Func<string, MenuItem> item = text => app.Read(() => mirror.ContextMenu.MenuItems.Cast<MenuItem>().First(menu => menu.Text == text));
                 app.Dialog = dialog =>
@@ -169,7 +179,7 @@ namespace Dbasic.Tests
                 app.Do(() => item("Отзеркалить текст").PerformClick());
                 Assert.False(app.Read(() => app.C<Control>("__main_ibmode").Visible));
                 // Unregistered, the mirrored speed is random.
-                app.Until(() => app.Text("__main_lblmirror") != "19");
+                app.Until(() => app.Text("__main_lblmirror") != "6");
                 app.Do(() => item("Закрыть").PerformClick());
                 Assert.False(app.Read(() => mirror.Visible));
                 Assert.True(app.Read(() => app.Program.mainForm.Visible));
