@@ -158,6 +158,16 @@ namespace Dbasic.EnhancedControls
             base.OnFormClosed(e);
             Application.ExitThread();
         }
+
+        /// <summary>
+        /// Mono ends Application.Run by a message to its form's window and drops that message
+        /// when the window is destroyed first, as a busy machine lets happen; the program then
+        /// runs on with no form. So a form's window is only hidden, and goes when the program ends.
+        /// </summary>
+        protected override void DestroyHandle()
+        {
+            Hide();
+        }
     }
 
     /// <summary>
