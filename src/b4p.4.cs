@@ -64,8 +64,8 @@ namespace Dbasic
                 __main_lblmirror.Left = 0;
                 __main_ibmode.Left = 0;
                 __main_ibmode.Width = (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width / 2.0);
-                // Places the buttons one button height below the usable area.
-                __main_ibmode.Top = (int)(double.Parse(avail, cul) + __main_ibmode.Height);
+                // Places the buttons at the bottom of the usable area.
+                __main_ibmode.Top = (int)(double.Parse(avail, cul));
                 __main_ibovertaking.Left = (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width / 2.0);
                 __main_ibovertaking.Width = (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width / 2.0);
                 __main_ibovertaking.Top = (int)(__main_ibmode.Top);

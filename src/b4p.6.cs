@@ -90,10 +90,10 @@ namespace Dbasic
                     }
                 }
 
-                // The row count is appended to the description so names differ, e.g. "Home" with 2
-                // existing rows becomes "Home2". The new point gets an alert radius of "1000" and
-                // an active flag of "1", and is placed at the last GPS fix.
-                __reminder_tblreminder.AddRow(new object[]{((Control)__reminder_txtdesc).Text+__reminder_tblreminder.dataTable.DefaultView.Count.ToString(cul),((Control)__reminder_txtremindtext).Text,"1000","1",var__main_lastgpsx,var__main_lastgpsy});
+                // The description is stored as typed, so the check above can match it. The new
+                // point gets an alert radius of "1000" and an active flag of "1", and is placed at
+                // the last GPS fix.
+                __reminder_tblreminder.AddRow(new object[]{((Control)__reminder_txtdesc).Text,((Control)__reminder_txtremindtext).Text,"1000","1",var__main_lastgpsx,var__main_lastgpsy});
                 return "";
             }
             catch (Exception ex)

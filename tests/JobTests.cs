@@ -151,6 +151,8 @@ namespace Dbasic.Tests
                 Form mirror = app.C<Form>("__main_frmmirror");
                 Assert.True(app.Read(() => mirror.Visible && mirror.FormBorderStyle == FormBorderStyle.None && mirror.Bounds == Screen.PrimaryScreen.Bounds));
                 Assert.Contains("ТОЛЬКО ЗЕРКАЛЬНАЯ", app.Text("__main_lblwarn"));
+                // The mode buttons end where the usable area (the screen less 52) ends.
+                Assert.Equal(Screen.PrimaryScreen.Bounds.Height - 52, app.Read(() => app.C<Control>("__main_ibmode").Bottom));
                 app.Until(() => app.Text("__main_lblmirror") == "6");
                 Assert.Equal("ГОРОД\r\nТРАССА", app.Text("__main_ibmode"));
                 app.Click("__main_ibmode");
@@ -226,7 +228,10 @@ namespace Dbasic.Tests
                 app.Until(() => app.Log.Contains(": 55.25,37.5"));
                 app.Until(() => app.C<Button>("__reminder_btnadd").Enabled);
                 app.Click("__reminder_btnadd");
-                Assert.Equal(new object[] { "Дом0", "", 1000d, 1d, 55.25, 37.5 }, app.Read(() => table.dataTable.Rows[0].ItemArray));
+                Assert.Equal(new object[] { "Дом", "", 1000d, 1d, 55.25, 37.5 }, app.Read(() => table.dataTable.Rows[0].ItemArray));
+                // Add again with the same description and text adds nothing.
+                app.Click("__reminder_btnadd");
+                Assert.Equal(1, app.Read(() => table.dataTable.Rows.Count));
 
                 // A tap on the radius cell opens the edit box over it.
                 Point tap = app.Read(() => Enumerable.Range(0, 60).Select(y => new Point(210, y)).First(p => table.HitTest(p.X, p.Y).Type == DataGrid.HitTestType.Cell));
