@@ -449,8 +449,10 @@ namespace Dbasic
 
         __main_ibmode_click();
         // Hashtable.Add throws on a duplicate key and this form can be shown repeatedly, so the
-        // old entry is removed before the new object is added.
+        // old entry is removed before the new object is added. The old objects also leave the
+        // name table, so their events run no sub, and the old form helper lets go of the form.
         htControls.Remove("__main_colordialog");
+        if (__main_colordialog != null) CEnhancedObject.htShemotAzamim.Remove(__main_colordialog);
         __main_colordialog = new ControlsExDevice.ColorDialog();
         htControls.Add("__main_colordialog", __main_colordialog);
         if (!CEnhancedObject.htShemotAzamim.Contains(__main_colordialog))
@@ -460,6 +462,7 @@ namespace Dbasic
         ((Control)__main_lblmirror).ForeColor = Color.FromArgb((int)(var__main_lastcolor == "" ? 0 : double.Parse(var__main_lastcolor, cul)));
 
         htControls.Remove("__main_fl");
+        if (__main_fl != null) { CEnhancedObject.htShemotAzamim.Remove(__main_fl); __main_fl.Dispose(); }
         __main_fl = new FormLib.FormLib((System.Windows.Forms.Form) CEnhancedObject.GetControlStringOrRef("main", "frmMirror"), this);
         htControls.Add("__main_fl", __main_fl);
         if (!CEnhancedObject.htShemotAzamim.Contains(__main_fl))
@@ -470,6 +473,7 @@ namespace Dbasic
         __main_fl.Resize += new System.EventHandler(CEnhancedObject.MetapelEruim);
 
         htControls.Remove("__main_cm");
+        if (__main_cm != null) CEnhancedObject.htShemotAzamim.Remove(__main_cm);
         __main_cm = new FormLib.ContextMenu();
         htControls.Add("__main_cm", __main_cm);
         if (!CEnhancedObject.htShemotAzamim.Contains(__main_cm))

@@ -23,7 +23,7 @@ namespace Dbasic
                     err__main_fl_resize = 0;
                     // Concatenates the DPI, the usable height, the screen width, the mirror flag,
                     // the label text and the font size, so the user can report them.
-                    __main_lblwarn.Text = "Ошибка позиционирования скорости, сообщите автору данные:" + var__main_logicalpixelsy + "_" + (System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height - 52).ToString(cul) + System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width.ToString(cul) + "_" + var__main_mirrored + "_" + __main_lblmirror.Text + "_" + (__main_lblmirror.Font.Size).ToString(cul);
+                    __main_lblwarn.Text = "Ошибка позиционирования скорости, сообщите автору данные:" + var__main_logicalpixelsy + "_" + (System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height - 52).ToString(cul) + "_" + System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width.ToString(cul) + "_" + var__main_mirrored + "_" + __main_lblmirror.Text + "_" + (__main_lblmirror.Font.Size).ToString(cul);
                     __main_lblwarn.Visible = Boolean.Parse("true".ToLower(cul));
                     return "";
                 }

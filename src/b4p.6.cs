@@ -202,11 +202,11 @@ namespace Dbasic
                 // The name is built from the current date and time, with "/" and ":" replaced by
                 // "-" because those characters cannot appear in file names.
                 this.var__gpsexport_exportfilename = "Track_" + new System.DateTime(System.DateTime.Now.Ticks).ToString(this.dateFormat, cul).Replace("/", "-") + "_" + new System.DateTime(System.DateTime.Now.Ticks).ToString(this.timeFormat, cul).Replace(":", "-") + ".csv";
-                // On a clash "1" is appended after the whole name, so "Track_x.csv" becomes
-                // "Track_x.csv1". A third export in the same second overwrites that one.
-                if (bool.Parse(System.IO.File.Exists(Path.Combine(b4pdir, var_fold + "\\" + var__gpsexport_exportfilename)).ToString(cul).ToLower(cul))==bool.Parse("true".ToLower(cul)))
+                // On a clash "1" is put before the extension until the name is free, so
+                // "Track_x.csv" becomes "Track_x1.csv", then "Track_x11.csv".
+                while (bool.Parse(System.IO.File.Exists(Path.Combine(b4pdir, var_fold + "\\" + var__gpsexport_exportfilename)).ToString(cul).ToLower(cul))==bool.Parse("true".ToLower(cul)))
                 {
-                    var__gpsexport_exportfilename += ("1");
+                    var__gpsexport_exportfilename = var__gpsexport_exportfilename.Insert(var__gpsexport_exportfilename.Length - 4, "1");
                 }
                 // The path here is relative to the application folder, matching the b4pdir-based
                 // path checked above. Fields are separated by ';'.

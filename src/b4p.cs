@@ -91,7 +91,7 @@ namespace Dbasic {
         }
         /// <summary>
         /// Shuts down the runtime state. Streams are closed and forms other than mainForm are
-        /// closed, timers are stopped, and all controls are disposed. mainForm is left open because
+        /// closed, timers are stopped, and all other controls are disposed. mainForm is left open because
         /// Application.Run owns it. Dispose failures are ignored so that one bad control cannot
         /// block the rest of the cleanup.
         /// </summary>
@@ -105,7 +105,7 @@ namespace Dbasic {
                 object ctrl = entry.Value;
                 if (ctrl is Dbasic.EnhancedControls.CEnhancedForm && ctrl != mainForm) ((Dbasic.EnhancedControls.CEnhancedForm)ctrl).Close();
                 else if (ctrl is System.Windows.Forms.Timer) ((System.Windows.Forms.Timer)ctrl).Enabled = false;
-                try { if (ctrl != null && ctrl is IDisposable) ((IDisposable)ctrl).Dispose(); } catch {}
+                try { if (ctrl != null && ctrl is IDisposable && ctrl != mainForm) ((IDisposable)ctrl).Dispose(); } catch {}
             }
             htControls.Clear();
             System.GC.Collect();

@@ -178,12 +178,9 @@ namespace Dbasic
 				{
 					__gpsexport_addtrackpoint();
 				}
-				else if ((string)__gpsexport_tbldb.GetCell("LAT",__gpsexport_tbldb.dataTable.DefaultView.Count-1,true)!=__main_gps.Latitude.ToString(cul)) 
+				else if ((string)__gpsexport_tbldb.GetCell("LAT",__gpsexport_tbldb.dataTable.DefaultView.Count-1,true)!=__main_gps.Latitude.ToString(cul) || (string)__gpsexport_tbldb.GetCell("LONG",__gpsexport_tbldb.dataTable.DefaultView.Count-1,true)!=__main_gps.Longitude.ToString(cul)) 
 				{
-					if ((string)__gpsexport_tbldb.GetCell("LONG",__gpsexport_tbldb.dataTable.DefaultView.Count-1,true)!=__main_gps.Longitude.ToString(cul)) 
-					{
-						__gpsexport_addtrackpoint();
-					}
+					__gpsexport_addtrackpoint();
 				}
 			}
 			catch (Exception err684)

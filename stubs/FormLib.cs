@@ -49,6 +49,11 @@ namespace FormLib
             ((Control)control).ContextMenu = (System.Windows.Forms.ContextMenu)menu;
         }
 
+        public void Dispose()
+        {
+            form.Resize -= OnResize;
+        }
+
         private void OnResize(object sender, EventArgs e)
         {
             if (Resize != null)
