@@ -73,8 +73,8 @@ namespace Dbasic {
             // prompt again.
             if (quitFlag) return true;
             System.Collections.ArrayList runningTimers = new System.Collections.ArrayList();
-            foreach (System.Collections.DictionaryEntry finishedEntry in htControls) {
-                object oTimer = finishedEntry.Value;
+            foreach (System.Collections.DictionaryEntry entry in htControls) {
+                object oTimer = entry.Value;
                 if (oTimer is System.Windows.Forms.Timer && ((System.Windows.Forms.Timer)oTimer).Enabled) {
                     ((System.Windows.Forms.Timer)oTimer).Enabled = false;
                     runningTimers.Add(oTimer);
@@ -419,7 +419,7 @@ namespace Dbasic {
     /// leaves the timer disabled.
     /// </summary>
     private string __main_timergetgps_tick() {
-        int b = 0;
+        int errorStep = 0;
         try {
             // True only on the retry that follows a caught exception. The flag is reset here so
             // that the next normal tick reads the GPS again.
@@ -431,7 +431,7 @@ namespace Dbasic {
                 this.__main_timergetgps.Enabled = bool.Parse("false".ToLower(cul));
                 // From here on, failures are handled by the self-retry below and do not produce an
                 // error dialog. Before this point, an exception goes to ShowError.
-                b = 1;
+                errorStep = 1;
                 this.__main_gps.GetDeviceData();
                 if (this.__main_gps.GetGpsData(60000).ToString(cul).ToLower(cul) == "true") {
                     // A fix is treated as usable only when the satellite count is valid and at
@@ -476,12 +476,12 @@ namespace Dbasic {
             return "";
         }
         catch(Exception e) {
-            // b is 0 if the failure happened before the timer was disabled. In that case the error
-            // is shown to the user. Otherwise the handler recurses once with the stage flag set,
-            // and the retry pass only logs the failure.
-            if (b > 0) {
+            // errorStep is 0 if the failure happened before the timer was disabled. In that case
+            // the error is shown to the user. Otherwise the handler recurses once with the stage
+            // flag set, and the retry pass only logs the failure.
+            if (errorStep > 0) {
                 lastError = e;
-                err__main_timergetgps_tick = b;
+                err__main_timergetgps_tick = errorStep;
                 // localVars is cleared before the recursive call so the retry starts without
                 // locals left over from the failed pass.
                 localVars = new string[0];

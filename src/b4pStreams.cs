@@ -121,13 +121,13 @@ namespace Dbasic
 					System.GC.Collect();
 				}
 			}
-			catch (Exception err1254)
+			catch (Exception e)
 			{
 				// A failure before the tray icon removal (during the export) has no resume point
 				// and is only reported.
 				if (iCurrentLine>0) 
 				{
-					lastError=err1254;
+					lastError=e;
 					// Records the step that failed so the re-entry below can resume there: 1 means
 					// the tray icon removal failed, 2 means writing the settings failed.
 					err__main_frmmain_close=iCurrentLine;
@@ -137,7 +137,7 @@ namespace Dbasic
 					// looping.
 					return __main_frmmain_close();
 				}
-				ShowError(err1254,"__main_frmmain_close");
+				ShowError(e,"__main_frmmain_close");
 			}
 			return "";
 		}
@@ -183,9 +183,9 @@ namespace Dbasic
 					__gpsexport_addtrackpoint();
 				}
 			}
-			catch (Exception err684)
+			catch (Exception e)
 			{
-				ShowError(err684,"__gpsexport_savetracepoint");
+				ShowError(e,"__gpsexport_savetracepoint");
 			}
 			return "";
 		}
@@ -197,9 +197,9 @@ namespace Dbasic
 				__reminder_cboshowpoi.SelectedIndex=0;
 				__reminder_label1.Text="Сохраните точку для напоминания о событии в этой точке:";
 			}
-			catch (Exception err1195)
+			catch (Exception e)
 			{
-				ShowError(err1195,"__reminder_frmreminder_show");
+				ShowError(e,"__reminder_frmreminder_show");
 			}
 			return "";
 		}
