@@ -86,7 +86,7 @@ namespace Dbasic
 				// driver is missing. The GPS timer is never enabled.
 				if (resumeAt == 4)
 				{
-					this.__main_txtlog.Text = ((new DateTime((long)System.DateTime.Now.Ticks).ToString(this.timeFormat, cul) + ": ") + ("GPS драйвер НЕ найден, видимо, GPS-модуль отсутствует или операционная система не поддерживает этот драйвер. Сообщите автору программы через меню 'О программе' \r\n" + this.__main_txtlog.Text));
+					this.__main_txtlog.Text = ((new DateTime(System.DateTime.Now.Ticks).ToString(this.timeFormat, cul) + ": ") + ("GPS драйвер НЕ найден, видимо, GPS-модуль отсутствует или операционная система не поддерживает этот драйвер. Сообщите автору программы через меню 'О программе' \r\n" + this.__main_txtlog.Text));
 					System.Windows.Forms.Application.DoEvents();
 					result = "";
 				}
@@ -147,16 +147,16 @@ namespace Dbasic
 								this.var__main_fontspath = this.Other.GetStringFromObject(this.__main_reg.GetValue(regKey, "Fonts"));
 								// Fonts bundled with the program are copied into the system font
 								// folder only when they are not already there.
-								if (File.Exists(Path.Combine(this.b4pdir, this.b4pdir + "\\cc.ttf")).ToString(cul).ToLower(cul) == "true")
+								if (File.Exists(Path.Combine(this.b4pdir, this.b4pdir + "\\cc.ttf")))
 								{
-									if (File.Exists(Path.Combine(this.b4pdir, this.var__main_fontspath + "\\cc.ttf")).ToString(cul).ToLower(cul) == "false")
+									if (!File.Exists(Path.Combine(this.b4pdir, this.var__main_fontspath + "\\cc.ttf")))
 									{
 										File.Copy(Path.Combine(this.b4pdir, this.b4pdir + "\\cc.ttf"), Path.Combine(this.b4pdir, this.var__main_fontspath + "\\cc.ttf"), true);
 									}
 								}
-								if (File.Exists(Path.Combine(this.b4pdir, this.b4pdir + "\\cc1.ttf")).ToString(cul).ToLower(cul) == "true")
+								if (File.Exists(Path.Combine(this.b4pdir, this.b4pdir + "\\cc1.ttf")))
 								{
-									if (File.Exists(Path.Combine(this.b4pdir, this.var__main_fontspath + "\\cc1.ttf")).ToString(cul).ToLower(cul) == "false")
+									if (!File.Exists(Path.Combine(this.b4pdir, this.var__main_fontspath + "\\cc1.ttf")))
 									{
 										File.Copy(Path.Combine(this.b4pdir, this.b4pdir + "\\cc1.ttf"), Path.Combine(this.b4pdir, this.var__main_fontspath + "\\cc1.ttf"), true);
 									}
@@ -196,10 +196,10 @@ namespace Dbasic
 									this.var__main_resy = ((((this.var__main_logicalpixelsy == "") ? 0.0 : System.Double.Parse(this.var__main_logicalpixelsy, cul)) / 96.0).ToString(cul));
 								}
 							}
-							else if ((double)(Screen.PrimaryScreen.Bounds.Height - 52) * (double)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width > 76800.0)
+							else if ((Screen.PrimaryScreen.Bounds.Height - 52) * System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width > 76800.0)
 							{
-								this.var__main_resx = ((double)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width / 240.0).ToString(cul);
-								this.var__main_resy = ((double)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height - 52) / 270.0).ToString(cul);
+								this.var__main_resx = (System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width / 240.0).ToString(cul);
+								this.var__main_resy = ((System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height - 52) / 270.0).ToString(cul);
 							}
 							else
 							{
@@ -253,13 +253,13 @@ namespace Dbasic
 							this.__reminder_tblreminder.AddCol(typeof(System.Double), "Y", 100, false);
 							// A reminder file of 5 bytes or less counts as empty and is not
 							// loaded. Its columns must already exist before LoadCSV.
-							if (File.Exists(Path.Combine(this.b4pdir, this.var__main_reminderfile)).ToString(cul).ToLower(cul).ToLower(cul) == "true" && (new System.IO.FileInfo(Path.Combine(this.b4pdir, this.var__main_reminderfile))).Length > 5.0)
+							if (File.Exists(Path.Combine(this.b4pdir, this.var__main_reminderfile)) && (new System.IO.FileInfo(Path.Combine(this.b4pdir, this.var__main_reminderfile))).Length > 5.0)
 							{
-								this.__reminder_tblreminder.LoadCSV(this.var__main_reminderfile, (";").ToCharArray()[0], System.Convert.ToBoolean("false".ToLower(cul)), System.Convert.ToBoolean("false".ToLower(cul)));
+								this.__reminder_tblreminder.LoadCSV(this.var__main_reminderfile, ';', false, false);
 							}
 							this.__reminder_setedit("reminder.tblReminder");
-							this.__gpsexport_tbldb.AddCol(typeof(System.Double), "ID", 30, System.Convert.ToBoolean("true".ToLower(cul)));
-							this.__gpsexport_tbldb.AddCol(typeof(System.String), "NAME", 50, System.Convert.ToBoolean("true".ToLower(cul)));
+							this.__gpsexport_tbldb.AddCol(typeof(System.Double), "ID", 30, true);
+							this.__gpsexport_tbldb.AddCol(typeof(System.String), "NAME", 50, true);
 							this.__gpsexport_tbldb.AddCol(typeof(System.Double), "LAT", 80, false);
 							this.__gpsexport_tbldb.AddCol(typeof(System.Double), "LONG", 80, false);
 							this.__gpsexport_tbldb.AddCol(typeof(System.String), "SPEED", 80, false);
@@ -288,7 +288,7 @@ namespace Dbasic
 						// date, silent, serial, long alarm, last colour, mirrored, GPS interval,
 						// GPS mode, speedometer, backlight, miles, registered name, city and
 						// highway lines.
-						if (!(File.Exists(Path.Combine(this.b4pdir, this.var__main_mainsetupfile)).ToString(cul).ToLower(cul) == "false") && !((new System.IO.FileInfo(Path.Combine(this.b4pdir, this.var__main_mainsetupfile))).Length < 5.0))
+						if (File.Exists(Path.Combine(this.b4pdir, this.var__main_mainsetupfile)) && !((new System.IO.FileInfo(Path.Combine(this.b4pdir, this.var__main_mainsetupfile))).Length < 5.0))
 						{
 							this.htStreams.Add("_main_ms5", new CStreamReader(Path.Combine(this.b4pdir, this.var__main_mainsetupfile), System.Text.Encoding.UTF8));
 							// A missing line gives null, and Double.Parse throws on null. That
@@ -348,7 +348,7 @@ namespace Dbasic
 					}
 
 					// Speed factor is 1 with miles checked, otherwise 1.852.
-					if (__main_mnumiles.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true")
+					if (__main_mnumiles.Checked)
 					{
 						this.var__main_miles = "1";
 					}
@@ -357,8 +357,8 @@ namespace Dbasic
 						this.var__main_miles = "1.852";
 					}
 
-					this.__reminder_timgps.Enabled = System.Convert.ToBoolean("true".ToLower(cul));
-					this.__main_systimer.Enabled = System.Convert.ToBoolean("true".ToLower(cul));
+					this.__reminder_timgps.Enabled = true;
+					this.__main_systimer.Enabled = true;
 					// A negative index means no setting was restored. Each threshold combo then
 					// gets its default index.
 					if (this.__main_cbop4.SelectedIndex < 0.0)
@@ -381,9 +381,9 @@ namespace Dbasic
 					this.__main_changetovga();
 					this.__main_frmmain.show();
 
-					this.__main_txtlog.Text = ((new DateTime((long)System.DateTime.Now.Ticks).ToString(this.timeFormat, cul) + " ") + ("CruiseController v." + this.var__main_client_version_id));
+					this.__main_txtlog.Text = ((new DateTime(System.DateTime.Now.Ticks).ToString(this.timeFormat, cul) + " ") + ("CruiseController v." + this.var__main_client_version_id));
 
-					if (this.__main_mnuspeedometeratstart.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true")
+					if (this.__main_mnuspeedometeratstart.Checked)
 					{
 						this.__main_mnuspeed_click();
 					}
@@ -391,12 +391,12 @@ namespace Dbasic
 					// "driver not found" message.
 					errorStep = 4;
 					this.__main_gps.Open();
-					if (this.__main_gps.Opened.ToString(cul).ToLower(cul) == "true")
+					if (this.__main_gps.Opened)
 					{
-						this.__main_txtlog.Text = ((((new DateTime((long)System.DateTime.Now.Ticks).ToString(this.timeFormat, cul) + ": ") + ("GPS драйвер найден, ждем данных...\r\n")) + this.__main_txtlog.Text));
+						this.__main_txtlog.Text = ((((new DateTime(System.DateTime.Now.Ticks).ToString(this.timeFormat, cul) + ": ") + ("GPS драйвер найден, ждем данных...\r\n")) + this.__main_txtlog.Text));
 					}
 					System.Windows.Forms.Application.DoEvents();
-					this.__main_timergps.Enabled = System.Convert.ToBoolean("true".ToLower(cul));
+					this.__main_timergps.Enabled = true;
 					result = "";
 				}
 			}
@@ -448,7 +448,7 @@ namespace Dbasic
 			try
 			{
 				// Scrolling hides the edit panel so it does not stay over a cell that has moved.
-				this.__reminder_pnledit.Visible = System.Convert.ToBoolean("false".ToLower(cul));
+				this.__reminder_pnledit.Visible = false;
 				return "";
 			}
 			catch (System.Exception rtex)
@@ -463,13 +463,9 @@ namespace Dbasic
 		/// </summary>
 		private string __reminder_eventmousedown_newevent()
 		{
-			string cellY = "";
-			string column = "";
-			string cellX = "";
-			string row = "";
 			try
 			{
-				if (this.__reminder_timer1.Enabled.ToString(cul).ToLower(cul) == "true")
+				if (this.__reminder_timer1.Enabled)
 				{
 					return "";
 				}
@@ -478,7 +474,7 @@ namespace Dbasic
 				((string[])this.var__reminder_edittable)[4] = this.Other.GetStringFromObject(this.__reminder_o.GetProperty("X"));
 				((string[])this.var__reminder_edittable)[5] = this.Other.GetStringFromObject(this.__reminder_o.GetProperty("Y"));
 				this.__reminder_obj.FromControl(CEnhancedObject.GetControlStringOrRef("reminder", this.var__reminder_tablename));
-				this.__reminder_o.Value = this.__reminder_obj.RunMethod("HitTest", (((cellX = ((string[])this.var__reminder_edittable)[4]) == null) ? string.Empty : cellX), "System.Int32", (((cellY = ((string[])this.var__reminder_edittable)[5]) == null) ? string.Empty : cellY), "System.Int32");
+				this.__reminder_o.Value = this.__reminder_obj.RunMethod("HitTest", ((string[])this.var__reminder_edittable)[4] ?? string.Empty, "System.Int32", ((string[])this.var__reminder_edittable)[5] ?? string.Empty, "System.Int32");
 				if (this.Other.GetStringFromObject(this.__reminder_o.GetProperty("Type")) != "Cell")
 				{
 					return "";
@@ -486,9 +482,9 @@ namespace Dbasic
 				// Slot 0 receives the column's MappingName, and slot 1 receives the row.
 				((string[])this.var__reminder_edittable)[0] = ((CEnhancedTable)this.htControls["_" + Dbasic.Other.FixRuntimeControlName(this.var__reminder_tablename, "reminder").ToLower(this.cul)]).TableStyles[0].GridColumnStyles[(int)this.Other.GetDoubleFromObject(this.__reminder_o.GetProperty("Column"))].MappingName;
 				((string[])this.var__reminder_edittable)[1] = this.Other.GetStringFromObject(this.__reminder_o.GetProperty("Row"));
-				this.var__reminder_tabcol = (((column = ((string[])this.var__reminder_edittable)[0]) == null) ? string.Empty : column);
-				this.var__reminder_tabrow = (((row = ((string[])this.var__reminder_edittable)[1]) == null) ? string.Empty : row);
-				this.__reminder_timer1.Enabled = System.Convert.ToBoolean("true".ToLower(cul));
+				this.var__reminder_tabcol = ((string[])this.var__reminder_edittable)[0] ?? string.Empty;
+				this.var__reminder_tabrow = ((string[])this.var__reminder_edittable)[1] ?? string.Empty;
+				this.__reminder_timer1.Enabled = true;
 				return "";
 			}
 			catch (System.Exception rtex)
@@ -534,24 +530,24 @@ namespace Dbasic
 				}
 				if (resume)
 				{
-					this.__main_txtlog.Text = ((new DateTime((long)System.DateTime.Now.Ticks).ToString(this.timeFormat, cul) + ": ") + ("GPS драйвер НЕ найден, видимо, GPS-модуль отсутствует или операционная система не поддерживает этот драйвер. Сообщите автору программы через меню 'О программе' \r\n" + this.__main_txtlog.Text));
+					this.__main_txtlog.Text = ((new DateTime(System.DateTime.Now.Ticks).ToString(this.timeFormat, cul) + ": ") + ("GPS драйвер НЕ найден, видимо, GPS-модуль отсутствует или операционная система не поддерживает этот драйвер. Сообщите автору программы через меню 'О программе' \r\n" + this.__main_txtlog.Text));
 					System.Windows.Forms.Application.DoEvents();
-					this.__main_timeconom.Enabled = System.Convert.ToBoolean("false".ToLower(cul));
-					this.__main_timergps.Enabled = System.Convert.ToBoolean("false".ToLower(cul));
-					this.__main_timergetgps.Enabled = System.Convert.ToBoolean("false".ToLower(cul));
+					this.__main_timeconom.Enabled = false;
+					this.__main_timergps.Enabled = false;
+					this.__main_timergetgps.Enabled = false;
 					rv = "";
 				}
 				else
 				{
-					this.__main_timergps.Enabled = System.Convert.ToBoolean("false".ToLower(cul));
+					this.__main_timergps.Enabled = false;
 					System.Windows.Forms.Application.DoEvents();
 					errorStep = 1;
 					this.__main_gps.Open();
-					if (this.__main_gps.Opened.ToString(cul).ToLower(cul) == "true")
+					if (this.__main_gps.Opened)
 					{
 						// Once the driver is open, GPS data is polled once per second.
 						this.__main_timergetgps.Interval = 1000;
-						this.__main_timergetgps.Enabled = System.Convert.ToBoolean("true".ToLower(cul));
+						this.__main_timergetgps.Enabled = true;
 
 						if (!this.LCompareEqual(this.var__main_sn, ""))
 						{
@@ -574,11 +570,11 @@ namespace Dbasic
 						}
 						// The timer is re-enabled only after a successful open. A failed open
 						// leaves it off.
-						this.__main_timergps.Enabled = System.Convert.ToBoolean("true".ToLower(cul));
+						this.__main_timergps.Enabled = true;
 					}
 					else
 					{
-						this.__main_txtlog.Text = ((((new DateTime((long)System.DateTime.Now.Ticks).ToString(this.timeFormat, cul) + ": ") + ("GPS драйвер НЕ найден, видимо, GPS-модуль отсутствует или операционная система не поддерживает этот драйвер. Сообщите автору программы через меню 'О программе' \r\n")) + this.__main_txtlog.Text));
+						this.__main_txtlog.Text = ((((new DateTime(System.DateTime.Now.Ticks).ToString(this.timeFormat, cul) + ": ") + ("GPS драйвер НЕ найден, видимо, GPS-модуль отсутствует или операционная система не поддерживает этот драйвер. Сообщите автору программы через меню 'О программе' \r\n")) + this.__main_txtlog.Text));
 						System.Windows.Forms.Application.DoEvents();
 					}
 
@@ -635,7 +631,7 @@ namespace Dbasic
 				}
 				if (resume)
 				{
-					this.__main_txtlog.Text = ((new DateTime((long)System.DateTime.Now.Ticks).ToString(this.timeFormat, cul) + ": ") + ("frmMain_Show_err\r\n" + this.__main_txtlog.Text));
+					this.__main_txtlog.Text = ((new DateTime(System.DateTime.Now.Ticks).ToString(this.timeFormat, cul) + ": ") + ("frmMain_Show_err\r\n" + this.__main_txtlog.Text));
 					System.Windows.Forms.Application.DoEvents();
 					rv = "";
 				}
@@ -717,20 +713,20 @@ namespace Dbasic
 				}
 				if (this.LCompareEqual(this.var__main_mode, "0"))
 				{
-					this.__main_mnucity.Checked = System.Convert.ToBoolean("true".ToLower(cul));
-					this.__main_mnuhighway.Checked = System.Convert.ToBoolean("true".ToLower(cul));
+					this.__main_mnucity.Checked = true;
+					this.__main_mnuhighway.Checked = true;
 					this.__main_ibmode.Text = "ГОРОД\r\nТРАССА";
 				}
 				else if (this.LCompareEqual(this.var__main_mode, "1"))
 				{
-					this.__main_mnucity.Checked = System.Convert.ToBoolean("true".ToLower(cul));
-					this.__main_mnuhighway.Checked = System.Convert.ToBoolean("false".ToLower(cul));
+					this.__main_mnucity.Checked = true;
+					this.__main_mnuhighway.Checked = false;
 					this.__main_ibmode.Text = "ГОРОД";
 				}
 				else
 				{
-					this.__main_mnucity.Checked = System.Convert.ToBoolean("false".ToLower(cul));
-					this.__main_mnuhighway.Checked = System.Convert.ToBoolean("true".ToLower(cul));
+					this.__main_mnucity.Checked = false;
+					this.__main_mnuhighway.Checked = true;
 					this.__main_ibmode.Text = "ТРАССА";
 				}
 				rv = "";

@@ -24,7 +24,7 @@ namespace Dbasic
                     // Concatenates the DPI, the usable height, the screen width, the mirror flag,
                     // the label text and the font size, so the user can report them.
                     __main_lblwarn.Text = "Ошибка позиционирования скорости, сообщите автору данные:" + var__main_logicalpixelsy + "_" + (System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height - 52).ToString(cul) + "_" + System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width.ToString(cul) + "_" + var__main_mirrored + "_" + __main_lblmirror.Text + "_" + (__main_lblmirror.Font.Size).ToString(cul);
-                    __main_lblwarn.Visible = Boolean.Parse("true".ToLower(cul));
+                    __main_lblwarn.Visible = true;
                     return "";
                 }
                 // From here on, any exception goes through the retry-and-report path rather than
@@ -36,7 +36,7 @@ namespace Dbasic
                 // Converts pixels to points (pixels / DPI * 72). For example, 228 / 96 * 72 gives
                 // 171.
                 points = (double.Parse(avail, cul) / (var__main_logicalpixelsy == "" ? 0d : double.Parse(var__main_logicalpixelsy, cul)) * 72).ToString(cul);
-                ratio = ((double)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width) / double.Parse(points, cul)).ToString(cul);
+                ratio = (System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width / double.Parse(points, cul)).ToString(cul);
                 // Spreads the height across the characters and widens it by the width ratio. For
                 // example, 240 / 171 is about 1.40, so "120" (3 characters) gives 171 / 3 * 1.40,
                 // about 80.
@@ -60,7 +60,7 @@ namespace Dbasic
                 // the input panel state changes.
                 __main_lblmirror.Height = (int)(double.Parse(avail, cul) + __main_hw.SIPHeight - 30);
                 __main_lblmirror.Top = 0;
-                __main_lblmirror.Width = (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width);
+                __main_lblmirror.Width = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
                 __main_lblmirror.Left = 0;
                 __main_ibmode.Left = 0;
                 __main_ibmode.Width = (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width / 2.0);
@@ -68,7 +68,7 @@ namespace Dbasic
                 __main_ibmode.Top = (int)(double.Parse(avail, cul));
                 __main_ibovertaking.Left = (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width / 2.0);
                 __main_ibovertaking.Width = (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width / 2.0);
-                __main_ibovertaking.Top = (int)(__main_ibmode.Top);
+                __main_ibovertaking.Top = __main_ibmode.Top;
                 return "";
             }
             catch (Exception err_message)
@@ -121,7 +121,7 @@ namespace Dbasic
             {
                 if (LCompareEqual(var__main_msgtimeout, "0"))
                 {
-                    this.__main_timmsg.Enabled = Boolean.Parse("false".ToLower(cul));
+                    this.__main_timmsg.Enabled = false;
                     {
                         this.__main_frmmsg.close();
                     }
@@ -278,8 +278,8 @@ namespace Dbasic
             try
             {
                 if (err__reminder_btnaccept_click > 0 && err__reminder_btnaccept_click == 1) { err__reminder_btnaccept_click = 0; } else { err = 1;
-                this.__reminder_pnledit.Visible = Boolean.Parse("false".ToLower(cul));
-                ((Dbasic.EnhancedControls.CEnhancedTable)this.htControls["_" + Dbasic.Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).SetCell(((Dbasic.EnhancedControls.CEnhancedTable)this.htControls["_" + Dbasic.Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).TableStyles[0].GridColumnStyles[((Dbasic.EnhancedControls.CEnhancedTable)this.htControls["_" + Dbasic.Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).CurrentCell.ColumnNumber].MappingName, (int)(((Dbasic.EnhancedControls.CEnhancedTable)this.htControls["_" + Dbasic.Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).CurrentCell.RowNumber), this.__reminder_txtedit.Text);
+                this.__reminder_pnledit.Visible = false;
+                ((Dbasic.EnhancedControls.CEnhancedTable)this.htControls["_" + Dbasic.Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).SetCell(((Dbasic.EnhancedControls.CEnhancedTable)this.htControls["_" + Dbasic.Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).TableStyles[0].GridColumnStyles[((Dbasic.EnhancedControls.CEnhancedTable)this.htControls["_" + Dbasic.Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).CurrentCell.ColumnNumber].MappingName, ((Dbasic.EnhancedControls.CEnhancedTable)this.htControls["_" + Dbasic.Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).CurrentCell.RowNumber, this.__reminder_txtedit.Text);
                 return ""; }
                 System.Windows.Forms.MessageBox.Show("Исправьте: " + this.__reminder_txtedit.Text, "Неверный формат ввода:", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation, System.Windows.Forms.MessageBoxDefaultButton.Button1);
                 return "";

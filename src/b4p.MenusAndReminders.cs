@@ -26,7 +26,7 @@ namespace Dbasic
                     // Any exception after this point makes the catch set the error flag and call
                     // this method again. The re-entry sees the flag at 1, clears it and returns,
                     // so a failure is swallowed once instead of being shown.
-                    __main_mnuspeed.Checked = bool.Parse("true".ToLower(cul));
+                    __main_mnuspeed.Checked = true;
                     // This switches polling to continuous mode before the mirror screen opens, so
                     // the speed view always runs with GPS timers on.
                     __main_mnugps1_click();
@@ -52,7 +52,7 @@ namespace Dbasic
             try
             {
                 // This flips the check mark. The value is only read elsewhere.
-                __main_mnuhideatstart.Checked = bool.Parse((!(bool.Parse(__main_mnuhideatstart.Checked.ToString(cul).ToLower(cul))==bool.Parse("true".ToLower(cul)))).ToString(cul).ToLower(cul));
+                __main_mnuhideatstart.Checked = !__main_mnuhideatstart.Checked;
                 return "";
             }
             catch (Exception ex)
@@ -71,9 +71,9 @@ namespace Dbasic
                 {
                     // If the description and text both match the selected row, the click adds
                     // nothing, so pressing Add twice does not duplicate the current point.
-                    if (((Control)__reminder_txtdesc).Text==(string)__reminder_tblreminder.GetCell(__reminder_tblreminder.TableStyles[0].GridColumnStyles[0].MappingName,__reminder_tblreminder.CurrentCell.RowNumber,true))
+                    if (__reminder_txtdesc.Text==(string)__reminder_tblreminder.GetCell(__reminder_tblreminder.TableStyles[0].GridColumnStyles[0].MappingName,__reminder_tblreminder.CurrentCell.RowNumber,true))
                     {
-                        if (((Control)__reminder_txtremindtext).Text==(string)__reminder_tblreminder.GetCell(__reminder_tblreminder.TableStyles[0].GridColumnStyles[1].MappingName,__reminder_tblreminder.CurrentCell.RowNumber,true))
+                        if (__reminder_txtremindtext.Text==(string)__reminder_tblreminder.GetCell(__reminder_tblreminder.TableStyles[0].GridColumnStyles[1].MappingName,__reminder_tblreminder.CurrentCell.RowNumber,true))
                         {
                             return "";
                         }
@@ -93,7 +93,7 @@ namespace Dbasic
                 // The description is stored as typed, so the check above can match it. The new
                 // point gets an alert radius of "1000" and an active flag of "1", and is placed at
                 // the last GPS fix.
-                __reminder_tblreminder.AddRow(new object[]{((Control)__reminder_txtdesc).Text,((Control)__reminder_txtremindtext).Text,"1000","1",var__main_lastgpsx,var__main_lastgpsy});
+                __reminder_tblreminder.AddRow(new object[]{__reminder_txtdesc.Text,__reminder_txtremindtext.Text,"1000","1",var__main_lastgpsx,var__main_lastgpsy});
                 return "";
             }
             catch (Exception ex)
@@ -107,7 +107,7 @@ namespace Dbasic
             try
             {
                 // The button's caption is passed to Shell as the target to open.
-                this.Other.Shell(((Control)__cruisecontrollerabout_button15).Text,"");
+                this.Other.Shell(__cruisecontrollerabout_button15.Text,"");
                 return "";
             }
             catch (Exception ex)
@@ -123,15 +123,15 @@ namespace Dbasic
                 // The timer is disabled for the whole tick because DoEvents below can dispatch
                 // another tick while this one is still running. It is re-enabled at the end, and
                 // it stays off if an exception skips that line.
-                __main_timeconom.Enabled = bool.Parse("false".ToLower(cul));
+                __main_timeconom.Enabled = false;
                 // In continuous mode both GPS timers are simply kept on, and the interval is left
                 // unchanged.
-                if (bool.Parse(__main_mnugps1.Checked.ToString(cul).ToLower(cul))==bool.Parse("true".ToLower(cul)))
+                if (__main_mnugps1.Checked)
                 {
-                    __main_timergps.Enabled = bool.Parse("true".ToLower(cul));
-                    __main_timergetgps.Enabled = bool.Parse("true".ToLower(cul));
+                    __main_timergps.Enabled = true;
+                    __main_timergetgps.Enabled = true;
                 }
-                else if (bool.Parse(__main_timergps.Enabled.ToString(cul).ToLower(cul))==bool.Parse("false".ToLower(cul)) && bool.Parse(__main_timergetgps.Enabled.ToString(cul).ToLower(cul))==bool.Parse("false".ToLower(cul)))
+                else if (!__main_timergps.Enabled && !__main_timergetgps.Enabled)
                 {
                     if (LCompareEqual(var__main_coldstarted, "true"))
                     {
@@ -141,18 +141,18 @@ namespace Dbasic
                     {
                         __main_timeconom.Interval = 100000;
                     }
-                    __main_timergps.Enabled = bool.Parse("true".ToLower(cul));
-                    __main_timergetgps.Enabled = bool.Parse("true".ToLower(cul));
+                    __main_timergps.Enabled = true;
+                    __main_timergetgps.Enabled = true;
                 }
                 else
                 {
                     __main_timeconom.Interval = 120000;
-                    __main_timergps.Enabled = bool.Parse("false".ToLower(cul));
-                    __main_timergetgps.Enabled = bool.Parse("false".ToLower(cul));
+                    __main_timergps.Enabled = false;
+                    __main_timergetgps.Enabled = false;
                     __main_gps.Close();
                 }
                 System.Windows.Forms.Application.DoEvents();
-                __main_timeconom.Enabled = bool.Parse("true".ToLower(cul));
+                __main_timeconom.Enabled = true;
                 return "";
             }
             catch (Exception ex)
@@ -194,8 +194,7 @@ namespace Dbasic
                     return "";
                 }
                 var_fold = ("Tracks");
-                bool exist = System.IO.Directory.Exists(Path.Combine(b4pdir, var_fold));
-                if ((exist) == false)
+                if (!System.IO.Directory.Exists(Path.Combine(b4pdir, var_fold)))
                 {
                     System.IO.Directory.CreateDirectory(Path.Combine(b4pdir, var_fold));
                 }
@@ -204,13 +203,13 @@ namespace Dbasic
                 this.var__gpsexport_exportfilename = "Track_" + new System.DateTime(System.DateTime.Now.Ticks).ToString(this.dateFormat, cul).Replace("/", "-") + "_" + new System.DateTime(System.DateTime.Now.Ticks).ToString(this.timeFormat, cul).Replace(":", "-") + ".csv";
                 // On a clash "1" is put before the extension until the name is free, so
                 // "Track_x.csv" becomes "Track_x1.csv", then "Track_x11.csv".
-                while (bool.Parse(System.IO.File.Exists(Path.Combine(b4pdir, var_fold + "\\" + var__gpsexport_exportfilename)).ToString(cul).ToLower(cul))==bool.Parse("true".ToLower(cul)))
+                while (System.IO.File.Exists(Path.Combine(b4pdir, var_fold + "\\" + var__gpsexport_exportfilename)))
                 {
                     var__gpsexport_exportfilename = var__gpsexport_exportfilename.Insert(var__gpsexport_exportfilename.Length - 4, "1");
                 }
                 // The path here is relative to the application folder, matching the b4pdir-based
                 // path checked above. Fields are separated by ';'.
-                __gpsexport_tbldb.SaveCSV(var_fold + "\\" + var__gpsexport_exportfilename, ";"[0], bool.Parse("true".ToLower(cul)));
+                __gpsexport_tbldb.SaveCSV(var_fold + "\\" + var__gpsexport_exportfilename, ';', true);
                 return "";
             }
             catch (Exception ex)
@@ -329,7 +328,7 @@ namespace Dbasic
             try
             {
                 // Stopping this timer stops the repeating message.
-                __main_timmsg.Enabled = bool.Parse("false".ToLower(cul));
+                __main_timmsg.Enabled = false;
                 return "";
             }
             catch (Exception ex)
@@ -416,15 +415,15 @@ namespace Dbasic
             {
                 // The Add button is enabled only with a cold-started fix and a description. It
                 // also needs either a remind text or an alarm currently raised.
-                if (LCompareEqual(var__main_coldstarted, "false") || ((Control)__reminder_txtdesc).Text=="" || (((Control)__reminder_txtremindtext).Text=="" && LCompareEqual(var__reminder_alarmed, "false")))
+                if (LCompareEqual(var__main_coldstarted, "false") || __reminder_txtdesc.Text=="" || (__reminder_txtremindtext.Text=="" && LCompareEqual(var__reminder_alarmed, "false")))
                 {
-                    ((Control)__reminder_lblstatus).Text = "GPS пока не готов или нет описаний";
-                    ((Control)__reminder_btnadd).Enabled = bool.Parse("false".ToLower(cul));
+                    __reminder_lblstatus.Text = "GPS пока не готов или нет описаний";
+                    __reminder_btnadd.Enabled = false;
                 }
                 else
                 {
-                    ((Control)__reminder_btnadd).Enabled = bool.Parse("true".ToLower(cul));
-                    ((Control)__reminder_lblstatus).Text = "";
+                    __reminder_btnadd.Enabled = true;
+                    __reminder_lblstatus.Text = "";
                 }
                 // Without a cold-started fix the distances are not checked, and the timer is left
                 // running for the next tick.
@@ -434,7 +433,7 @@ namespace Dbasic
                 }
                 // The timer is disabled during the scan because the DoEvents calls inside the loop
                 // could otherwise start a nested tick.
-                __reminder_timgps.Enabled = bool.Parse("false".ToLower(cul));
+                __reminder_timgps.Enabled = false;
                 System.Windows.Forms.Application.DoEvents();
                 var_i = ("0");
                 double var_last = __reminder_tblreminder.dataTable.DefaultView.Count - 1;
@@ -476,9 +475,9 @@ namespace Dbasic
                                 __reminder_tblreminder.SetCell(__reminder_tblreminder.TableStyles[0].GridColumnStyles[3].MappingName, var_row, Math.Round(var_dist, 2).ToString(cul));
                                 __reminder_frmreminder.show();
                                 __reminder_tblreminder.CurrentCell = new DataGridCell(var_row,__reminder_tblreminder.dataTable.Columns[__reminder_tblreminder.TableStyles[0].GridColumnStyles[3].MappingName].Ordinal);
-                                ((Control)__reminder_txtdesc).Text = (string)__reminder_tblreminder.GetCell(__reminder_tblreminder.TableStyles[0].GridColumnStyles[0].MappingName, var_row, true);
-                                ((Control)__reminder_txtremindtext).Text = (string)__reminder_tblreminder.GetCell(__reminder_tblreminder.TableStyles[0].GridColumnStyles[1].MappingName, var_row, true);
-                                ((Control)__reminder_label1).Text = ("ВНИМАНИЕ! Вы недалеко от заданной точки! Расстояние показано, введите ноль вместо расстояния для остановки предупреждения о данной точке.");
+                                __reminder_txtdesc.Text = (string)__reminder_tblreminder.GetCell(__reminder_tblreminder.TableStyles[0].GridColumnStyles[0].MappingName, var_row, true);
+                                __reminder_txtremindtext.Text = (string)__reminder_tblreminder.GetCell(__reminder_tblreminder.TableStyles[0].GridColumnStyles[1].MappingName, var_row, true);
+                                __reminder_label1.Text = ("ВНИМАНИЕ! Вы недалеко от заданной точки! Расстояние показано, введите ноль вместо расстояния для остановки предупреждения о данной точке.");
                                 this.Other.Sound(Path.Combine(b4pdir, "ding.wav"));
                                 break;
                             }
@@ -495,7 +494,7 @@ namespace Dbasic
                 }
                 // This is only reached without an exception. An error inside the loop leaves the
                 // timer disabled.
-                __reminder_timgps.Enabled = bool.Parse("true".ToLower(cul));
+                __reminder_timgps.Enabled = true;
                 return "";
             }
             catch (Exception ex)
@@ -520,13 +519,13 @@ namespace Dbasic
                     // Set before the first statement that can throw, so the catch knows to take
                     // the silent re-entry path instead of ShowError.
                     err_checker=1;
-                    __main_mnugps1.Checked = bool.Parse("true".ToLower(cul));
-                    __main_mnugps2.Checked = bool.Parse("false".ToLower(cul));
+                    __main_mnugps1.Checked = true;
+                    __main_mnugps2.Checked = false;
                     // Economy mode is stopped first so its tick cannot switch the GPS timers off
                     // again after they are enabled below.
-                    __main_timeconom.Enabled = bool.Parse("false".ToLower(cul));
-                    __main_timergps.Enabled = bool.Parse("true".ToLower(cul));
-                    __main_timergetgps.Enabled = bool.Parse("true".ToLower(cul));
+                    __main_timeconom.Enabled = false;
+                    __main_timergps.Enabled = true;
+                    __main_timergetgps.Enabled = true;
                     System.Windows.Forms.Application.DoEvents();
                 }
                 return "";
@@ -550,18 +549,18 @@ namespace Dbasic
             {
                 // This toggles silent mode. Turning it on also unchecks city and highway and
                 // disables the mode and overtaking buttons.
-                __main_mnusilent.Checked = bool.Parse((!(bool.Parse(__main_mnusilent.Checked.ToString(cul).ToLower(cul))==bool.Parse("true".ToLower(cul)))).ToString(cul).ToLower(cul));
-                if (bool.Parse(__main_mnusilent.Checked.ToString(cul).ToLower(cul))==bool.Parse("true".ToLower(cul)))
+                __main_mnusilent.Checked = !__main_mnusilent.Checked;
+                if (__main_mnusilent.Checked)
                 {
-                    __main_mnucity.Checked = bool.Parse("false".ToLower(cul));
-                    __main_mnuhighway.Checked = bool.Parse("false".ToLower(cul));
-                    __main_ibmode.Enabled = bool.Parse("false".ToLower(cul));
-                    __main_ibovertaking.Enabled = bool.Parse("false".ToLower(cul));
+                    __main_mnucity.Checked = false;
+                    __main_mnuhighway.Checked = false;
+                    __main_ibmode.Enabled = false;
+                    __main_ibovertaking.Enabled = false;
                 }
                 else
                 {
-                    __main_ibmode.Enabled = bool.Parse("true".ToLower(cul));
-                    __main_ibovertaking.Enabled = bool.Parse("true".ToLower(cul));
+                    __main_ibmode.Enabled = true;
+                    __main_ibovertaking.Enabled = true;
                 }
                 return "";
             }
@@ -581,14 +580,14 @@ namespace Dbasic
                 // Each key is removed before it is added because Hashtable.Add throws on an
                 // existing key. Removing first lets this method run again for another table.
                 htControls.Remove("__reminder_obj");
-                __reminder_obj = new Door.Object(bool.Parse("true".ToLower(cul)));
+                __reminder_obj = new Door.Object(true);
                 htControls.Add("__reminder_obj", __reminder_obj);
                 if (!CEnhancedObject.htShemotAzamim.Contains(__reminder_obj))
                 {
                 CEnhancedObject.htShemotAzamim.Add(__reminder_obj, "__reminder_obj");
                 }
                 htControls.Remove("__reminder_o");
-                __reminder_o = new Door.Object(bool.Parse("false".ToLower(cul)));
+                __reminder_o = new Door.Object(false);
                 htControls.Add("__reminder_o", __reminder_o);
                 if (!CEnhancedObject.htShemotAzamim.Contains(__reminder_o))
                 {
@@ -617,26 +616,26 @@ namespace Dbasic
                 {
                     ((string[])var__reminder_edittable)[6] = ("1");
                 }
-                ((Control)__reminder_pnledit).BackColor = Color.FromArgb(((EnhancedControls.CEnhancedTable)htControls["_" + Dbasic.Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).propColor.ToArgb());
-                ((Control)__reminder_txtedit).BackColor = Color.FromArgb(((EnhancedControls.CEnhancedTable)htControls["_" + Dbasic.Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).propColor.ToArgb());
+                __reminder_pnledit.BackColor = Color.FromArgb(((EnhancedControls.CEnhancedTable)htControls["_" + Dbasic.Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).propColor.ToArgb());
+                __reminder_txtedit.BackColor = Color.FromArgb(((EnhancedControls.CEnhancedTable)htControls["_" + Dbasic.Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).propColor.ToArgb());
                 // Items 0 and 1 of the table's Controls collection are hooked as the horizontal
                 // and vertical scroll bars. Their ValueChanged events are routed through the
                 // shared event map under these names.
                 __reminder_o.Value = __reminder_obj.GetProperty("Controls");
                 htControls.Remove((var_evname = "__reminder_eventscrollh"));
                 htControls.Add((var_evname), new Door.Event(__reminder_o.GetProperty("Item", 0), "ValueChanged"));
-                if (!CEnhancedObject.htShemotAzamim.Contains(((Door.Event)htControls[(var_evname)])))
+                if (!CEnhancedObject.htShemotAzamim.Contains(htControls[var_evname]))
                 {
-                CEnhancedObject.htShemotAzamim.Add(((Door.Event)htControls[(var_evname)]), (var_evname));
+                CEnhancedObject.htShemotAzamim.Add(htControls[var_evname], var_evname);
                 }
-                CEnhancedObject.AddEventsForUnknownControls(((Door.Event)htControls[(var_evname)]), (var_evname));
+                CEnhancedObject.AddEventsForUnknownControls(htControls[var_evname], var_evname);
                 htControls.Remove((var_eventname = "__reminder_eventscrollv"));
                 htControls.Add((var_eventname), new Door.Event(__reminder_o.GetProperty("Item", 1), "ValueChanged"));
-                if (!CEnhancedObject.htShemotAzamim.Contains(((Door.Event)htControls[(var_eventname)])))
+                if (!CEnhancedObject.htShemotAzamim.Contains(htControls[var_eventname]))
                 {
-                CEnhancedObject.htShemotAzamim.Add(((Door.Event)htControls[(var_eventname)]), (var_eventname));
+                CEnhancedObject.htShemotAzamim.Add(htControls[var_eventname], var_eventname);
                 }
-                CEnhancedObject.AddEventsForUnknownControls(((Door.Event)htControls[(var_eventname)]), (var_eventname));
+                CEnhancedObject.AddEventsForUnknownControls(htControls[var_eventname], var_eventname);
                 return "";
             }
             catch (Exception ex)
@@ -651,16 +650,16 @@ namespace Dbasic
             {
                 // The factor is stored as a string for the speed display. 1.852 is the number of
                 // kilometres in a nautical mile, so a value of 10 becomes 18.52.
-                __main_mnumiles.Checked = bool.Parse((!(bool.Parse(__main_mnumiles.Checked.ToString(cul).ToLower(cul))==bool.Parse("true".ToLower(cul)))).ToString(cul).ToLower(cul));
-                if (bool.Parse(__main_mnumiles.Checked.ToString(cul).ToLower(cul))==bool.Parse("true".ToLower(cul)))
+                __main_mnumiles.Checked = !__main_mnumiles.Checked;
+                if (__main_mnumiles.Checked)
                 {
                     var__main_miles = ("1");
-                    ((Control)__main_lblmiles).Text = ("миль/ч");
+                    __main_lblmiles.Text = ("миль/ч");
                 }
                 else
                 {
                     var__main_miles = ("1.852");
-                    ((Control)__main_lblmiles).Text = ("км/ч");
+                    __main_lblmiles.Text = ("км/ч");
                 }
                 return "";
             }

@@ -27,8 +27,8 @@ namespace Dbasic
           // Coordinates are rounded to 6 decimals before going into the URL, e.g. 55.7558261
           // becomes "55.755826". This reads the current cell's row, so it follows the table's
           // selection, not the row being edited.
-          var__reminder_xdoub = Math.Round((double) ((Dbasic.EnhancedControls.CEnhancedTable) __reminder_tblreminder).GetCell("X", ((int)(double) ((Dbasic.EnhancedControls.CEnhancedTable) __reminder_tblreminder).CurrentCell.RowNumber), false), 6).ToString(cul);
-          var__reminder_ydoub = Math.Round((double) ((Dbasic.EnhancedControls.CEnhancedTable) __reminder_tblreminder).GetCell("Y", ((int)(double) ((Dbasic.EnhancedControls.CEnhancedTable) __reminder_tblreminder).CurrentCell.RowNumber), false), 6).ToString(cul);
+          var__reminder_xdoub = Math.Round((double) __reminder_tblreminder.GetCell("X", __reminder_tblreminder.CurrentCell.RowNumber, false), 6).ToString(cul);
+          var__reminder_ydoub = Math.Round((double) __reminder_tblreminder.GetCell("Y", __reminder_tblreminder.CurrentCell.RowNumber, false), 6).ToString(cul);
           var__reminder_url = "http://maps.yandex.ru/?ll=" + var__reminder_ydoub + "," + var__reminder_xdoub;
           Other.Shell(var__reminder_url, "");
         }
@@ -59,31 +59,21 @@ namespace Dbasic
     /// </summary>
     private string __reminder_timer1_tick()
     {
-        string var__reminder_tmp__ = "";
-        string var__reminder_part__ = "";
-        string var__reminder_tmp1 = "";
-        string var__reminder_tmpcolwidth = "";
-        string var__reminder_tmplen = "";
-        string var__reminder_tmpstrcalccolumnposition = "";
-        string var__reminder_tmpstr = "";
-        string var__reminder_tmpcurrrow = "";
         string var__reminder_tmpkoef = "";
-        string var__reminder_tmpspace = "";
-        string var__reminder_tmpstrallheadlen = "";
         string __ret__;
 
         try
         {
           // The timer is switched off first so each arming gives exactly one tick, even when the
           // code below throws.
-          __reminder_timer1.Enabled = bool.Parse("false".ToLower(cul));//Turn off timer
+          __reminder_timer1.Enabled = false;//Turn off timer
           // The row height is measured lazily, only while [2] is still "0". The modulo below needs
           // a nonzero [2]; with 0 it yields NaN.
           if (LCompareEqual(((string[]) var__reminder_edittable)[2] == null ? "" : ((string[]) var__reminder_edittable)[2], "0")) 
           {
             __reminder_calcrowsize();
           }
-          ((Control)__reminder_pnledit).Left = (int)double.Parse(__reminder_calccolumnposition(((Dbasic.EnhancedControls.CEnhancedTable) htControls["_" + Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).dataTable.Columns[((string[]) var__reminder_edittable)[0] == null ? "" : ((string[]) var__reminder_edittable)[0]].Ordinal.ToString(cul)), cul);//Left position
+          __reminder_pnledit.Left = (int)double.Parse(__reminder_calccolumnposition(((Dbasic.EnhancedControls.CEnhancedTable) htControls["_" + Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).dataTable.Columns[((string[]) var__reminder_edittable)[0] == null ? "" : ((string[]) var__reminder_edittable)[0]].Ordinal.ToString(cul)), cul);//Left position
           // koef is how far the tap sits inside its row, measured from [3]. Subtracting it from y
           // snaps the panel to the row's top. E.g. [3]=20, [2]=16, [5]=60 gives koef 8, so Top =
           // 52 + table Top.
@@ -94,17 +84,17 @@ namespace Dbasic
           {
             ((string[]) var__reminder_edittable)[5] = ((((string[]) var__reminder_edittable)[5] == null ? 0 : double.Parse(((string[]) var__reminder_edittable)[5] == "" ? "0" : ((string[]) var__reminder_edittable)[5], cul)) - (((string[]) var__reminder_edittable)[2] == null ? 0 : double.Parse(((string[]) var__reminder_edittable)[2] == "" ? "0" : ((string[]) var__reminder_edittable)[2], cul))).ToString(cul);
           }
-          ((Control)__reminder_pnledit).Top = (int)((((string[]) var__reminder_edittable)[5] == null ? 0 : double.Parse(((string[]) var__reminder_edittable)[5] == "" ? "0" : ((string[]) var__reminder_edittable)[5], cul)) + ((Control) ((Dbasic.EnhancedControls.CEnhancedTable) htControls["_" + Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)])).Top - (var__reminder_tmpkoef == "" ? 0 : double.Parse(var__reminder_tmpkoef, cul)));
-          ((Control)__reminder_pnledit).Width = (int)(((Dbasic.EnhancedControls.CEnhancedTable) htControls["_" + Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).TableStyles[0].GridColumnStyles[((string[]) var__reminder_edittable)[0] == null ? "" : ((string[]) var__reminder_edittable)[0]].Width + 20);
-          ((Control)__reminder_txtedit).Width = (int)(((Control)__reminder_pnledit).Width - 27);
+          __reminder_pnledit.Top = (int)((((string[]) var__reminder_edittable)[5] == null ? 0 : double.Parse(((string[]) var__reminder_edittable)[5] == "" ? "0" : ((string[]) var__reminder_edittable)[5], cul)) + ((Dbasic.EnhancedControls.CEnhancedTable) htControls["_" + Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).Top - (var__reminder_tmpkoef == "" ? 0 : double.Parse(var__reminder_tmpkoef, cul)));
+          __reminder_pnledit.Width = ((Dbasic.EnhancedControls.CEnhancedTable) htControls["_" + Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).TableStyles[0].GridColumnStyles[((string[]) var__reminder_edittable)[0] == null ? "" : ((string[]) var__reminder_edittable)[0]].Width + 20;
+          __reminder_txtedit.Width = __reminder_pnledit.Width - 27;
           // The panel is the column width plus 20. The text box takes all but 27 px of it, and the
           // accept button sits 25 px from the right. E.g. a column of 80 gives panel 100, text box
           // 73, button at 75.
-          __reminder_btnaccept.Left = (int)(((Control)__reminder_pnledit).Width - 25);
-          ((Control)__reminder_pnledit).Visible = bool.Parse("true".ToLower(cul));//Turn On Panel
-          ((Control)__reminder_txtedit).Text = (string) ((Dbasic.EnhancedControls.CEnhancedTable) htControls["_" + Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).GetCell((((var__reminder_tmpstrallheadlen = ((string[]) var__reminder_edittable)[0]) != null) ? var__reminder_tmpstrallheadlen : ""), (int)(((string[]) var__reminder_edittable)[1] == null ? 0 : double.Parse(((string[]) var__reminder_edittable)[1] == "" ? "0" : ((string[]) var__reminder_edittable)[1], cul)), true);//Get text
-          ((Dbasic.EnhancedControls.CEnhancedTextBox) ((Control) __reminder_txtedit)).SelectionLength = (int)((double) ((Control) __reminder_txtedit).Text.Length);//Text Length
-          ((Control) __reminder_txtedit).Focus();
+          __reminder_btnaccept.Left = __reminder_pnledit.Width - 25;
+          __reminder_pnledit.Visible = true;//Turn On Panel
+          __reminder_txtedit.Text = (string) ((Dbasic.EnhancedControls.CEnhancedTable) htControls["_" + Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).GetCell(((string[]) var__reminder_edittable)[0] ?? "", (int)(((string[]) var__reminder_edittable)[1] == null ? 0 : double.Parse(((string[]) var__reminder_edittable)[1] == "" ? "0" : ((string[]) var__reminder_edittable)[1], cul)), true);//Get text
+          __reminder_txtedit.SelectionLength = __reminder_txtedit.Text.Length;//Text Length
+          __reminder_txtedit.Focus();
           __ret__ = "";
         }
         catch(System.Exception __e__)
@@ -125,13 +115,13 @@ namespace Dbasic
 
       try
       {
-        __main_mnugps2.Checked = bool.Parse("true".ToLower(cul));
-        __main_mnugps1.Checked = bool.Parse("false".ToLower(cul));
-        __main_timergps.Enabled = bool.Parse("false".ToLower(cul));
-        __main_timergetgps.Enabled = bool.Parse("false".ToLower(cul));
+        __main_mnugps2.Checked = true;
+        __main_mnugps1.Checked = false;
+        __main_timergps.Enabled = false;
+        __main_timergetgps.Enabled = false;
         Application.DoEvents();
         __main_gps.Close();
-        __main_timeconom.Enabled = bool.Parse("true".ToLower(cul));
+        __main_timeconom.Enabled = true;
         __ret__ = "";
       }
       catch(System.Exception __e__)
@@ -153,10 +143,10 @@ namespace Dbasic
 
       try
       {
-        ((Control)__main_lblspeed).Text = Math.Round(__main_gps.Speed * (var__main_miles == "" ? 0 : double.Parse(var__main_miles, cul)) * (var__main_corr == "" ? 0 : double.Parse(var__main_corr, cul)), 1).ToString(cul);
-        if (__main_mnuspeed.Checked.ToString(cul).ToLower(cul) == "true")
+        __main_lblspeed.Text = Math.Round(__main_gps.Speed * (var__main_miles == "" ? 0 : double.Parse(var__main_miles, cul)) * (var__main_corr == "" ? 0 : double.Parse(var__main_corr, cul)), 1).ToString(cul);
+        if (__main_mnuspeed.Checked)
         {
-          ((Control)__main_lblmirror).Text = Math.Round(__main_gps.Speed * (var__main_miles == "" ? 0 : double.Parse(var__main_miles, cul)) * (var__main_corr == "" ? 0 : double.Parse(var__main_corr, cul)), 0).ToString(cul);
+          __main_lblmirror.Text = Math.Round(__main_gps.Speed * (var__main_miles == "" ? 0 : double.Parse(var__main_miles, cul)) * (var__main_corr == "" ? 0 : double.Parse(var__main_corr, cul)), 0).ToString(cul);
           __main_fl_resize();
         }
         // The trace point is saved before the silent check, so silent mode still records the
@@ -164,7 +154,7 @@ namespace Dbasic
         __gpsexport_savetracepoint();
         // Silent mode returns here, so moving, s0/s1 and alerted keep their last values until it
         // is turned off.
-        if (__main_mnusilent.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true")
+        if (__main_mnusilent.Checked)
         {
           return "";
         }
@@ -207,22 +197,22 @@ namespace Dbasic
           // alerted records the last alert given: "1" = cbop4 reached, "2" = cbop3 crossed, "3" =
           // cbop2 crossed upwards, "4" = cbop1 crossed. A SelectedIndex of -1 throws here and ends
           // the update through ShowError.
-          if ((var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) >= double.Parse(((object)__main_cbop4.Items[(int)__main_cbop4.SelectedIndex]).ToString(), cul))
+          if ((var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) >= double.Parse(__main_cbop4.Items[__main_cbop4.SelectedIndex].ToString(), cul))
           {
             // The no-overtaking button is clicked only while its caption is "Обгон\r\nразрешен",
             // so the panel switches to forbidden.
-            if (__main_mnudontovertake.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true" && __main_btnnoovertaking.Text == "Обгон\r\nразрешен")
+            if (__main_mnudontovertake.Checked && __main_btnnoovertaking.Text == "Обгон\r\nразрешен")
             {
               __main_btnnoovertaking_click();
             }
             if (!(LCompareEqual(var__main_alerted, "1")))
             {
-              if (__main_mnuhighway.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true")
+              if (__main_mnuhighway.Checked)
               {
                 Other.Sound(System.IO.Path.Combine(b4pdir, "stop.wav"));
                 // With long alarm, alerted stays "0", so stop.wav repeats on every update above
                 // cbop4. Otherwise "1" makes it sound once until the speed drops below cbop4.
-                if (__main_mnulongalarm.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true")
+                if (__main_mnulongalarm.Checked)
                 {
                   var__main_alerted = "0";
                 }
@@ -241,15 +231,15 @@ namespace Dbasic
 
           // A crossing of cbop3 in either direction, e.g. limit 90 with s1=88, s0=92 or s1=92,
           // s0=88. A reading equal to the limit on both samples also matches.
-          if ((var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) >= double.Parse(((object)__main_cbop3.Items[(int)__main_cbop3.SelectedIndex]).ToString(), cul) && (var__main_s1 == "" ? 0 : double.Parse(var__main_s1, cul)) <= double.Parse(((object)__main_cbop3.Items[(int)__main_cbop3.SelectedIndex]).ToString(), cul) || (var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) <= double.Parse(((object)__main_cbop3.Items[(int)__main_cbop3.SelectedIndex]).ToString(), cul) && (var__main_s1 == "" ? 0 : double.Parse(var__main_s1, cul)) >= double.Parse(((object)__main_cbop3.Items[(int)__main_cbop3.SelectedIndex]).ToString(), cul))
+          if ((var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) >= double.Parse(__main_cbop3.Items[__main_cbop3.SelectedIndex].ToString(), cul) && (var__main_s1 == "" ? 0 : double.Parse(var__main_s1, cul)) <= double.Parse(__main_cbop3.Items[__main_cbop3.SelectedIndex].ToString(), cul) || (var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) <= double.Parse(__main_cbop3.Items[__main_cbop3.SelectedIndex].ToString(), cul) && (var__main_s1 == "" ? 0 : double.Parse(var__main_s1, cul)) >= double.Parse(__main_cbop3.Items[__main_cbop3.SelectedIndex].ToString(), cul))
           {
             if (!(LCompareEqual(var__main_alerted, "2")))
             {
               // Only max suppresses the crossing tone. alerted changes only when the tone plays in
               // highway mode.
-              if (__main_mnuonlymax.Checked.ToString(cul).ToLower(cul) == "false")
+              if (!__main_mnuonlymax.Checked)
               {
-                if (__main_mnuhighway.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true")
+                if (__main_mnuhighway.Checked)
                 {
                   Other.Sound(System.IO.Path.Combine(b4pdir, "go.wav"));
                   var__main_alerted = "2";
@@ -259,17 +249,17 @@ namespace Dbasic
           }
 
           // Unlike cbop3 and cbop1, cbop2 fires only when crossed upwards.
-          if ((var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) >= double.Parse(((object)__main_cbop2.Items[(int)__main_cbop2.SelectedIndex]).ToString(), cul))
+          if ((var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) >= double.Parse(__main_cbop2.Items[__main_cbop2.SelectedIndex].ToString(), cul))
           {
-            if ((var__main_s1 == "" ? 0 : double.Parse(var__main_s1, cul)) <= double.Parse(((object)__main_cbop2.Items[(int)__main_cbop2.SelectedIndex]).ToString(), cul))
+            if ((var__main_s1 == "" ? 0 : double.Parse(var__main_s1, cul)) <= double.Parse(__main_cbop2.Items[__main_cbop2.SelectedIndex].ToString(), cul))
             {
-              if (__main_mnudontovertake.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true" && __main_btnnoovertaking.Text == "Обгон\r\nразрешен")
+              if (__main_mnudontovertake.Checked && __main_btnnoovertaking.Text == "Обгон\r\nразрешен")
               {
                 __main_btnnoovertaking_click();
               }
               if (!(LCompareEqual(var__main_alerted, "3")))
               {
-                if (__main_mnucity.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true")
+                if (__main_mnucity.Checked)
                 {
                   Other.Sound(System.IO.Path.Combine(b4pdir, "stop.wav"));
                   var__main_alerted = "3";
@@ -280,11 +270,11 @@ namespace Dbasic
 
           // With long alarm in city mode, stop.wav repeats on every update while both samples lie
           // between cbop2 and cbop3. alerted is not checked, so nothing limits the repeat.
-          if ((var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) >= double.Parse(((object)__main_cbop2.Items[(int)__main_cbop2.SelectedIndex]).ToString(), cul) && (var__main_s1 == "" ? 0 : double.Parse(var__main_s1, cul)) >= double.Parse(((object)__main_cbop2.Items[(int)__main_cbop2.SelectedIndex]).ToString(), cul) && (var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) < double.Parse(((object)__main_cbop3.Items[(int)__main_cbop3.SelectedIndex]).ToString(), cul) && (var__main_s1 == "" ? 0 : double.Parse(var__main_s1, cul)) < double.Parse(((object)__main_cbop3.Items[(int)__main_cbop3.SelectedIndex]).ToString(), cul))
+          if ((var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) >= double.Parse(__main_cbop2.Items[__main_cbop2.SelectedIndex].ToString(), cul) && (var__main_s1 == "" ? 0 : double.Parse(var__main_s1, cul)) >= double.Parse(__main_cbop2.Items[__main_cbop2.SelectedIndex].ToString(), cul) && (var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) < double.Parse(__main_cbop3.Items[__main_cbop3.SelectedIndex].ToString(), cul) && (var__main_s1 == "" ? 0 : double.Parse(var__main_s1, cul)) < double.Parse(__main_cbop3.Items[__main_cbop3.SelectedIndex].ToString(), cul))
           {
-            if (__main_mnulongalarm.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true")
+            if (__main_mnulongalarm.Checked)
             {
-              if (__main_mnucity.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true")
+              if (__main_mnucity.Checked)
               {
                 Other.Sound(System.IO.Path.Combine(b4pdir, "stop.wav"));
               }
@@ -293,16 +283,16 @@ namespace Dbasic
 
           // These checks run in order and each may overwrite alerted, so one update can start in
           // one state and end in another.
-          if ((var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) >= double.Parse(((object)__main_cbop1.Items[(int)__main_cbop1.SelectedIndex]).ToString(), cul) && (var__main_s1 == "" ? 0 : double.Parse(var__main_s1, cul)) <= double.Parse(((object)__main_cbop1.Items[(int)__main_cbop1.SelectedIndex]).ToString(), cul) || (var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) <= double.Parse(((object)__main_cbop1.Items[(int)__main_cbop1.SelectedIndex]).ToString(), cul) && (var__main_s1 == "" ? 0 : double.Parse(var__main_s1, cul)) >= double.Parse(((object)__main_cbop1.Items[(int)__main_cbop1.SelectedIndex]).ToString(), cul))
+          if ((var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) >= double.Parse(__main_cbop1.Items[__main_cbop1.SelectedIndex].ToString(), cul) && (var__main_s1 == "" ? 0 : double.Parse(var__main_s1, cul)) <= double.Parse(__main_cbop1.Items[__main_cbop1.SelectedIndex].ToString(), cul) || (var__main_s0 == "" ? 0 : double.Parse(var__main_s0, cul)) <= double.Parse(__main_cbop1.Items[__main_cbop1.SelectedIndex].ToString(), cul) && (var__main_s1 == "" ? 0 : double.Parse(var__main_s1, cul)) >= double.Parse(__main_cbop1.Items[__main_cbop1.SelectedIndex].ToString(), cul))
           {
             if (!(LCompareEqual(var__main_alerted, "4")))
             {
               // alerted is set to "4" before the menu checks, so a crossing with Only max or
               // without city mode is still marked and won't sound later.
               var__main_alerted = "4";
-              if (__main_mnuonlymax.Checked.ToString(cul).ToLower(cul) == "false")
+              if (!__main_mnuonlymax.Checked)
               {
-                if (__main_mnucity.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true")
+                if (__main_mnucity.Checked)
                 {
                   Other.Sound(System.IO.Path.Combine(b4pdir, "go.wav"));
                 }
@@ -334,21 +324,12 @@ namespace Dbasic
     /// </summary>
     private string __reminder_calccolumnposition(string var__reminder_colnumber)
     {
-        string var__reminder_tmpcolwidth = "";
-        string var__reminder_tmpstr_ = "";
-        string var__reminder_tmpstrstart = "";
-        string var__reminder_tmpstrstartcell = "";
-        string var__reminder_tmpstrcont = "";
-        string var__reminder_tmpstrallheadlen = "";
-        string var__reminder_contstrcont = "";
-        string var__reminder_tmpstrcurrrow = "";
         string var__reminder_curcol = "";
-        string var__reminder_tmpstrend = "";
         string __ret__;
 
         try
         {
-          var__reminder_curcol = (((var__reminder_tmpstr_ = ((string[]) var__reminder_edittable)[4]) != null) ? var__reminder_tmpstr_ : "");
+          var__reminder_curcol = ((string[]) var__reminder_edittable)[4] ?? "";
           __reminder_o.Value = __reminder_obj.RunMethod("HitTest", var__reminder_curcol, "System.Int32", ((string[]) var__reminder_edittable)[5] == null ? "" : ((string[]) var__reminder_edittable)[5], "System.Int32");
           // If the tap point hits no cell, y is moved up one row height before searching.
           if (Other.GetStringFromObject(__reminder_o.GetProperty("Type")) == "None")
@@ -394,7 +375,7 @@ namespace Dbasic
             var__reminder_curcol = ((var__reminder_curcol == "" ? 0 : double.Parse(var__reminder_curcol, cul)) - 3).ToString(cul);
           }
 
-          __ret__ = ((var__reminder_curcol == "" ? 0 : double.Parse(var__reminder_curcol, cul)) + ((Control)((Dbasic.EnhancedControls.CEnhancedTable) htControls["_" + Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)])).Left).ToString(cul);
+          __ret__ = ((var__reminder_curcol == "" ? 0 : double.Parse(var__reminder_curcol, cul)) + ((Dbasic.EnhancedControls.CEnhancedTable) htControls["_" + Other.FixRuntimeControlName(var__reminder_tablename, "reminder").ToLower(cul)]).Left).ToString(cul);
         }
         catch(System.Exception __e__)
         {
@@ -420,27 +401,27 @@ namespace Dbasic
 
       try
       {
-        if (__main_mnucity.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true")
+        if (__main_mnucity.Checked)
         {
-          if (__main_mnuhighway.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true")
+          if (__main_mnuhighway.Checked)
           {
             var__main_mode = (-1).ToString(cul);
           }
 
         }
 
-        if (__main_mnucity.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true")
+        if (__main_mnucity.Checked)
         {
-          if (__main_mnuhighway.Checked.ToString(cul).ToLower(cul) == "false")
+          if (!__main_mnuhighway.Checked)
           {
             var__main_mode = "0";
           }
 
         }
 
-        if (__main_mnucity.Checked.ToString(cul).ToLower(cul) == "false")
+        if (!__main_mnucity.Checked)
         {
-          if (__main_mnuhighway.Checked.ToString(cul).ToLower(cul).ToLower(cul) == "true")
+          if (__main_mnuhighway.Checked)
           {
             var__main_mode = "1";
           }
@@ -459,7 +440,7 @@ namespace Dbasic
         {
           CEnhancedObject.htShemotAzamim.Add(__main_colordialog, "__main_colordialog");
         }
-        ((Control)__main_lblmirror).ForeColor = Color.FromArgb((int)(var__main_lastcolor == "" ? 0 : double.Parse(var__main_lastcolor, cul)));
+        __main_lblmirror.ForeColor = Color.FromArgb((int)(var__main_lastcolor == "" ? 0 : double.Parse(var__main_lastcolor, cul)));
 
         htControls.Remove("__main_fl");
         if (__main_fl != null) { CEnhancedObject.htShemotAzamim.Remove(__main_fl); __main_fl.Dispose(); }
@@ -488,7 +469,7 @@ namespace Dbasic
         __main_fl.AddContextMenu(CEnhancedObject.GetControlStringOrRef("main","frmMirror"),__main_cm.Value);
 
         // Full screen is set before the label is stretched to the screen width.
-        __main_fl.FullScreen(bool.Parse("true".ToLower(cul)));
+        __main_fl.FullScreen(true);
         __main_fl.TextAlignment(CEnhancedObject.GetControlStringOrRef("main","lblMirror"), (int) __main_fl.alCenter);
         if (LCompareEqual(var__main_mirrored, "true"))
         {
@@ -500,21 +481,21 @@ namespace Dbasic
         {
           __main_fl.ChangeFont(CEnhancedObject.GetControlStringOrRef("main","lblMirror"), "Arial");
         }
-        ((Control)__main_lblmirror).Top = 0;
-        ((Control)__main_lblmirror).Width = ((int) System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width);
-        ((Control)__main_lblmirror).Left = 0;
-        ((Control)__main_lblwarn).Text = "Длинный тап - для вызова меню.\r\n";
-        ((Control)__main_lblwarn).Text = ((Control)__main_lblwarn).Text + "\r\nРасположите КПК под стеклом авто.\r\n";
+        __main_lblmirror.Top = 0;
+        __main_lblmirror.Width = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
+        __main_lblmirror.Left = 0;
+        __main_lblwarn.Text = "Длинный тап - для вызова меню.\r\n";
+        __main_lblwarn.Text = __main_lblwarn.Text + "\r\nРасположите КПК под стеклом авто.\r\n";
         if (LCompareEqual(var__main_sn, ""))
         {
-          ((Control)__main_lblwarn).Text = ((Control)__main_lblwarn).Text + "\r\nВ незарегистрированной версии - ТОЛЬКО ЗЕРКАЛЬНАЯ скорость эмулируется.";
+          __main_lblwarn.Text = __main_lblwarn.Text + "\r\nВ незарегистрированной версии - ТОЛЬКО ЗЕРКАЛЬНАЯ скорость эмулируется.";
         }
-        ((Control)__main_lblwarn).Visible = bool.Parse("true".ToLower(cul));
+        __main_lblwarn.Visible = true;
         // Resize runs after the label and warning text are set up, so layout uses their final
         // content.
         __main_fl_resize();
 
-        __main_timer1.Enabled = bool.Parse("true".ToLower(cul));
+        __main_timer1.Enabled = true;
 
         if (!LCompareEqual(var__main_sn, ""))
         {

@@ -428,12 +428,12 @@ namespace Dbasic {
             }
             else {
                 System.Windows.Forms.Application.DoEvents();
-                this.__main_timergetgps.Enabled = bool.Parse("false".ToLower(cul));
+                this.__main_timergetgps.Enabled = false;
                 // From here on, failures are handled by the self-retry below and do not produce an
                 // error dialog. Before this point, an exception goes to ShowError.
                 errorStep = 1;
                 this.__main_gps.GetDeviceData();
-                if (this.__main_gps.GetGpsData(60000).ToString(cul).ToLower(cul) == "true") {
+                if (this.__main_gps.GetGpsData(60000)) {
                     // A fix is treated as usable only when the satellite count is valid and at
                     // least 3. With fewer satellites the last position is reset to "0","0", so the
                     // next usable fix always counts as a change and gets logged.
@@ -468,7 +468,7 @@ namespace Dbasic {
                         this.var__main_lastgpsy = "0";
                     }
                 }
-                this.__main_timergetgps.Enabled = bool.Parse("true".ToLower(cul));
+                this.__main_timergetgps.Enabled = true;
                 return "";
             }
             this.__main_txtlog.Text = new DateTime(System.DateTime.Now.Ticks).ToString(this.timeFormat, cul) + ": Ошибка получения данных от GPS драйвера\r\n" + this.__main_txtlog.Text;
@@ -550,9 +550,9 @@ namespace Dbasic {
         try {
             // Toggles the city-mode menu check. Turning it on also clears the silent option, so
             // city mode and silent are never both checked after this handler runs.
-            this.__main_mnucity.Checked = bool.Parse((!(this.__main_mnucity.Checked.ToString(cul).ToLower(cul) == "true")).ToString(cul).ToLower(cul));
-            if (this.__main_mnucity.Checked.ToString(cul).ToLower(cul) == "true") {
-                this.__main_mnusilent.Checked = bool.Parse("false".ToLower(cul));
+            this.__main_mnucity.Checked = !this.__main_mnucity.Checked;
+            if (this.__main_mnucity.Checked) {
+                this.__main_mnusilent.Checked = false;
             }
             return "";
         }

@@ -61,7 +61,7 @@ namespace Dbasic
 				// the tray icon removal failure is not retried.
 				if (iResume==0) 
 				{
-					if (__gpsexport_mnuexportonexit.Checked.ToString(cul).ToLower(cul).ToLower(cul)=="true") 
+					if (__gpsexport_mnuexportonexit.Checked) 
 					{
 						__gpsexport_mnuexport_click();
 					}
@@ -88,7 +88,7 @@ namespace Dbasic
 				((StreamWriter)htStreams["_main_ms1"]).WriteLine(__reminder_timgps.Interval.ToString(cul));
 				// This line is stored inverted: "0" when mnugps1 is checked, "1" otherwise. A
 				// loader reading this position has to map it the same way.
-				if (__main_mnugps1.Checked.ToString(cul).ToLower(cul).ToLower(cul)=="true") 
+				if (__main_mnugps1.Checked) 
 				{
 					sTmp="0";
 				}
@@ -111,7 +111,7 @@ namespace Dbasic
 				}
 				System.Windows.Forms.Application.DoEvents();
 				__main_gps.Close();
-				__reminder_tblreminder.SaveCSV(var__main_reminderfile,';',bool.Parse("false".ToLower(cul)));
+				__reminder_tblreminder.SaveCSV(var__main_reminderfile,';',false);
 				htStreams.Add("_main_ms1",new CStreamWriter(Path.Combine(b4pdir,var__main_logfile),false,Encoding.UTF8));
 				((StreamWriter)htStreams["_main_ms1"]).WriteLine(__main_txtlog.Text);
 				if (htStreams.Contains("_main_ms1")) 
