@@ -502,7 +502,7 @@ namespace Dbasic
                 // so the course is fixed to pi when lat1 is positive and to 2·pi otherwise.
                 if (Math.Cos(num(var__reminder_lat1)) < 1e-07)
                 {
-                    var__reminder_course = num(var__reminder_lat1) > 0d ? "3.14159265358979" : (2d * pi).ToString(cul);
+                    var__reminder_course = num(var__reminder_lat1) > 0d ? pi.ToString(cul) : (2d * pi).ToString(cul);
                 }
                 else
                 {
@@ -514,7 +514,7 @@ namespace Dbasic
                     // so the course is pi if heading toward lower latitude and 2·pi otherwise.
                     if (Math.Abs(num(var__reminder_a)) < 1e-07)
                     {
-                        var__reminder_course = num(var__reminder_lat1) > num(var__reminder_lat2) ? "3.14159265358979" : (2d * pi).ToString(cul);
+                        var__reminder_course = num(var__reminder_lat1) > num(var__reminder_lat2) ? pi.ToString(cul) : (2d * pi).ToString(cul);
                     }
                     else if (num(var__reminder_a) < 0d)
                     {
