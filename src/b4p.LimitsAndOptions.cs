@@ -124,7 +124,7 @@ namespace Dbasic
                     __main_btnnoovertaking.Text = "ОБГОН\r\nЗАПРЕЩЕН !";
                     // While overtaking is forbidden, the timer keeps repeating the warning sound.
                     __main_timnoovertaking.Enabled = true;
-                    // -65536 is opaque red (0xFFFF0000). -16743936 is opaque green (0xFF008000).
+                    // -65536 is opaque red (0xFFFF0000). -16743936 is opaque green (0xFF008200).
                     __main_pnlnoovertaking.BackColor = Color.FromArgb(-65536);
                     __main_ibovertaking.ForeColor = Color.FromArgb(-65536);
                 }
