@@ -216,6 +216,20 @@ namespace Dbasic.EnhancedControls
         {
             events.Add(eventName, subName);
         }
+
+        /// <summary>
+        /// Setting the text puts the caret at its start, even when the text is the same: Mono's
+        /// text box keeps its caret then, so a SelectionLength that follows selected nothing.
+        /// </summary>
+        public override string Text
+        {
+            get { return base.Text; }
+            set
+            {
+                if (value == base.Text) Select(0, 0);
+                base.Text = value;
+            }
+        }
     }
 
     public class CEnhancedButton : Button, IEnhancedControl
@@ -314,6 +328,8 @@ namespace Dbasic.EnhancedControls
             style.MappingName = dataTable.TableName;
             style.RowHeadersVisible = false;
             TableStyles.Add(style);
+            // The grid adds no rows of its own: Mono's then edits no cell of an empty table when it gets the focus.
+            dataTable.DefaultView.AllowNew = false;
             DataSource = dataTable;
             ReadOnly = true;
             CaptionVisible = false;

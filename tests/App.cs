@@ -200,12 +200,17 @@ namespace Dbasic.Tests
             });
         }
 
-        /// <summary>A press of the left button at a point of a control, sent where a user's press lands.</summary>
+        /// <summary>
+        /// A press and release of the left button at a point of a control, sent where a user's press
+        /// lands as the window messages that Windows Forms gets (so the control takes the focus first).
+        /// </summary>
         public void Press(Control control, Point point)
         {
             Control at = At(control, point);
             Point local = Read(() => at.PointToClient(control.PointToScreen(point)));
-            Do(() => typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(at, new object[] { new MouseEventArgs(MouseButtons.Left, 1, local.X, local.Y, 0) }));
+            MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (int message in new[] { 0x201, 0x202 })
+                Do(() => wndProc.Invoke(at, new object[] { Message.Create(at.Handle, message, (IntPtr)(message == 0x201 ? 1 : 0), (IntPtr)(local.Y << 16 | local.X)) }));
         }
 
         /// <summary>A key typed into a text box: KeyPress as Windows Forms raises it.</summary>

@@ -224,6 +224,9 @@ namespace Dbasic.Tests
                 app.Do(() => app.C<Timer>("__reminder_timgps").Interval = 200);
                 app.Click("__main_mnureminder");
                 Assert.True(app.Read(() => app.C<Form>("__reminder_frmreminder").Visible));
+                // A tap on the empty table leaves the form open.
+                app.Press(table, new Point(120, 100));
+                Assert.True(app.Read(() => app.C<Form>("__reminder_frmreminder").Visible));
                 app.Do(() => app.C<TextBox>("__reminder_txtdesc").Text = "Дом");
                 app.Until(() => app.Log.Contains(": 55.25,37.5"));
                 app.Until(() => app.C<Button>("__reminder_btnadd").Enabled);
@@ -233,17 +236,18 @@ namespace Dbasic.Tests
                 app.Click("__reminder_btnadd");
                 Assert.Equal(1, app.Read(() => table.dataTable.Rows.Count));
 
-                // A tap on the radius cell opens the edit box over it.
+                // Each tap on the radius cell opens the edit box over it with the cell's text
+                // selected, so what is typed replaces it; a bad number is refused.
                 Point tap = app.Read(() => Enumerable.Range(0, 60).Select(y => new Point(210, y)).First(p => table.HitTest(p.X, p.Y).Type == DataGrid.HitTestType.Cell));
-                app.Press(table, tap);
-                app.Until(() => app.C<Panel>("__reminder_pnledit").Visible);
-                Assert.Equal("1000", app.Text("__reminder_txtedit"));
-                app.Do(() => app.C<TextBox>("__reminder_txtedit").Text = "abc");
-                app.Key("__reminder_txtedit", '\r');
+                foreach (string typed in new[] { "abc", "500", "700" })
+                {
+                    app.Press(table, tap);
+                    app.Until(() => app.C<Panel>("__reminder_pnledit").Visible);
+                    app.Do(() => app.C<TextBox>("__reminder_txtedit").SelectedText = typed);
+                    app.Key("__reminder_txtedit", '\r');
+                }
                 Assert.Contains("Неверный формат ввода: Исправьте: abc", app.Boxes);
-                app.Do(() => app.C<TextBox>("__reminder_txtedit").Text = "500");
-                app.Key("__reminder_txtedit", '\r');
-                Assert.Equal(500d, app.Read(() => table.dataTable.Rows[0][2]));
+                Assert.Equal(700d, app.Read(() => table.dataTable.Rows[0][2]));
 
                 app.ClickBetween("__reminder_timgps_tick", "__reminder_mnuinterval0");
                 Assert.False(app.Read(() => app.C<Timer>("__reminder_timgps").Enabled));
